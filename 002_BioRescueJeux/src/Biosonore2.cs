@@ -1,0 +1,25 @@
+using System.Windows.Forms;
+using BioRescue.Structure;
+
+namespace BioRescue.Jeux
+{
+	/// <summary>
+	/// Description résumée de Biosonore2.
+	/// </summary>
+	public class Biosonore2 : Biosonore, IExercice
+	{
+
+		public Biosonore2(Form _fFormRender, string _sFicParamXml, string _sD3Ddirectory)
+            : base(_fFormRender, _sFicParamXml, _sD3Ddirectory)
+		{
+		}
+
+		/// <summary>
+		/// Variant 0 of the Biosonore exercise.
+		/// </summary>
+		public new int Jouer(DescripteurDeJeu ddj_Parametres)
+		{
+			return base.Jouer(ddj_Parametres, 0);
+		}
+	}
+}

@@ -1,0 +1,41 @@
+using System.Windows.Forms;
+
+using Microsoft.DirectX;
+using Microsoft.DirectX.Direct3D;
+
+
+using RM.Initialisation;
+using RM.Affichage_3D;
+using RM.Utilitaires;
+using RM.Sons;
+using RM.Localisation;
+using RM.Erreurs;
+
+using BioRescue.Structure;
+using BioRescue.Interface;
+using BioRescue.Localisation;
+using BioRescue.Lecteur;
+using RM.Maths;
+
+namespace BioRescue.Jeux
+{
+	/// <summary>
+	/// Bubble game that fixes the shared engine to mode 3; only the arguments passed to Jouer
+	/// differ between bubble variants.
+	/// </summary>
+	public class Bubble3Dbas : Bubble3Dgenerique,IExercice
+    {
+		public Bubble3Dbas(Form _fFormRender, string _sFicParamXml, string _sD3Ddirectory) : base(_fFormRender, _sFicParamXml, _sD3Ddirectory)
+		{
+		}
+		
+		/// <summary>
+		/// Mode 3 with false; the base class runs the game and its returned score is passed back
+		/// unchanged to the caller.
+		/// </summary>
+		public int Jouer(DescripteurDeJeu ddj_Parametres)
+		{
+			return Jouer(ddj_Parametres,3,false);
+		}
+	}
+}

@@ -1,0 +1,48 @@
+using System.Windows.Forms ;
+
+using Microsoft.DirectX;
+using Microsoft.DirectX.Direct3D ;
+
+using RM3DChargement ;
+using RM3DMoteur ;
+using RM3DGestionEvenements ;
+using RM3DMoteurDispositifAffichage ; // CDispositifAffichage3D
+using RM3DMoteurUI ;
+
+using RMMathFunction;
+using RMTools ;
+using RMCollection ;
+
+using BioRescue.Structure ;
+using BioRescue.Structure.Jeux;
+using GestPlaques ;
+using RM3DPlugInJeuxW2006 ;
+using RM3DPlugInJeuxW2006.Structure ;
+using BioRescue.Chargement;
+using BioRescue.Sound;
+using BioRescue.Environnement;
+
+namespace BioRescue.Jeux
+{
+	public class Bubble3Ddroite : Bubble3Dgenerique, IExercice
+	{
+		public Bubble3Ddroite( System.Windows.Forms.Form _fFormRender, string _sFicParamXml, string _sD3Ddirectory )
+				: base ( _fFormRender, _sFicParamXml, _sD3Ddirectory )
+		{
+		}
+
+
+
+		/// <summary>
+		/// Hides the base Jouer with new rather than overriding it.
+		/// </summary>
+		public new int Jouer( DescripteurDeJeu ddj_Parametres)
+		{
+			// The third argument false is passed to the shared bubble game unchanged; only the
+			// exercise type distinguishes this variant, so the result is whatever the base game
+			// returns.
+			return base.Jouer( ddj_Parametres, (int)TypeExercice.Bubble3Ddroite, false ) ;
+		
+		}
+	}
+}
