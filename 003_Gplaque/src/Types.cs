@@ -88,7 +88,27 @@ namespace Gplaque
     /// <summary> Affichage de la position des pieds en angle </summary>
     PositionPiedAngle = 8192,
     /// <summary> Affichage de l'empreinte avec les 4 pressions </summary>
-    Pression4 = 16384
+    Pression4 = 16384,
+    /// <summary> Croix au centre de pression </summary>
+    CentreCroix = CentrePression,
+    /// <summary> Lignes des centres des pieds au centre de pression </summary>
+    CentreGravite = CentrePression,
+    /// <summary> Croix aux centres de pression des pieds </summary>
+    CentrePressionCroix = CentrePressionPied,
+    /// <summary> Temps de la trame </summary>
+    Temps = TempsTrame,
+    /// <summary> Axe en X </summary>
+    AxeEnX = AxeXTheorique,
+    /// <summary> Pointure </summary>
+    Pointure = AxeYTheorique,
+    /// <summary> Tangentes des pieds </summary>
+    Tangent = PositionPied,
+    /// <summary> Angles des pieds </summary>
+    Angle = PositionPiedAngle,
+    /// <summary> Affichage des pressions </summary>
+    AffichePression = Pression,
+    /// <summary> Affichage des surfaces </summary>
+    AfficheSuperficie = Surface
   };
   /// <summary>
   /// Texte à afficher
@@ -126,7 +146,9 @@ namespace Gplaque
       /// <summary> Première trame complète </summary>
       PremiereTrameComplete = 2, 
       /// <summary> Tous </summary>
-      Tous = 3 
+      Tous = 3,
+      /// <summary> Première trame complète (temps de départ) </summary>
+      Temps = PremiereTrameComplete
   };
   /// <summary>
   /// Mode d'affichage

@@ -3,7 +3,6 @@ using System.IO;
 using System.Xml;
 using System.Windows.Forms;
 using RMTools;
-using RMGestPlaque;
 
 namespace BioRescue.Environnement 
 {

@@ -1,7 +1,6 @@
 using System.Resources;
 using System.Reflection;
 using System.Windows.Forms;
-using GESTPlaque;
 using RMTools;
 using System.Xml.XPath;
 
