@@ -10,6 +10,12 @@ namespace RM3DEngine
         Sound = 2,
         Keyboard = 4,
         Mouse = 8,
-        D3DStereo = 16
+        D3DStereo = 16,
+        Hardware = D3D | Sound | Keyboard,
+        Hal = D3D | Sound | Keyboard,
+        Reference = D3D | Sound | Keyboard,
+        Software = D3D | Sound | Keyboard,
+        Emulateur = D3D | Keyboard,
+        All = D3D | Sound | Keyboard | Mouse
     }
 }

@@ -3,6 +3,7 @@ using System.Drawing.Text;
 
 using Microsoft.DirectX;
 using Microsoft.DirectX.Direct3D;
+using Font = System.Drawing.Font;
 
 namespace RM3DEngine
 {

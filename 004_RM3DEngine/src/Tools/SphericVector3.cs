@@ -60,7 +60,7 @@ namespace RM3DEngine.Tools
 		/// <summary>
 		/// Throws NullReferenceException when the operand is null.
 		/// </summary>
-		public static explicit operator Microsoft.DirectX.Vector3(SphericVector3 operand)
+		public static implicit operator Microsoft.DirectX.Vector3(SphericVector3 operand)
 		{
 			return operand.ToVector3();
 		}
