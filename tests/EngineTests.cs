@@ -1,0 +1,147 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Windows.Forms;
+using Microsoft.DirectX;
+using Microsoft.DirectX.Direct3D;
+using RM3DEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace BioRescue.Tests
+{
+    /// <summary> One window and its 3D device for every engine test. </summary>
+    public class EngineWindow : IDisposable
+    {
+        public readonly Form Form;
+        public readonly int Device;
+        public readonly string Dir;
+
+        public EngineWindow()
+        {
+            Form = new Form { ClientSize = new System.Drawing.Size(800, 600) };
+            Form.Show();
+            Device = RM3DCore.InitRM3DCore(Form, RM3DEngine.Device.D3D);
+            Dir = Path.Combine(Path.GetTempPath(), "rm3d-" + Guid.NewGuid());
+            Directory.CreateDirectory(Dir);
+            File.WriteAllText(Path.Combine(Dir, "cube.x"), "xof 0302txt 0032\nMesh {}\n");
+        }
+
+        /// <summary> Writes a scene file of the given objects (camera at the origin looking along +Z). </summary>
+        public string Scene(string objects)
+        {
+            string file = Path.Combine(Dir, Guid.NewGuid() + ".xml");
+            File.WriteAllText(file, "<rm3d backgroundColor=\"Black\"><camera x=\"0\" y=\"0\" z=\"0\" rx=\"0\" ry=\"0\" rz=\"0\" controlMode=\"free\"/>"
+                + "<scene fog=\"False\"/>" + objects + "</rm3d>");
+            return file;
+        }
+
+        public void Dispose() { Form.Dispose(); }
+    }
+
+    /// <summary> An object that records when it is drawn, and shows its World matrix. </summary>
+    class Recorder : RMObject
+    {
+        public static List<string> Drawn = new List<string>();
+        public Recorder(int device, string name) : base(device, name) { }
+        public Matrix WorldMatrix { get { return World; } }
+        public override void Rendu() { Drawn.Add(Name); base.Rendu(); }
+    }
+
+    public class EngineTests : IClassFixture<EngineWindow>
+    {
+        readonly EngineWindow w;
+        public EngineTests(EngineWindow window) { w = window; }
+
+        [Fact]
+        public void SceneFile_LoadsObjectsLightsAndCamera_AndSaveThenLoadGivesThemBack()
+        {
+            RMScene scene = new RMScene(w.Device);
+            scene.Load(w.Scene("<light name=\"lum\" type=\"1\" x=\"1\" y=\"2\" z=\"3\" outworld=\"True\"/>"
+                + "<object name=\"a\" filename=\"cube.x\" x=\"1.5\" y=\"2\" z=\"3\" ry=\"0.5\" hx=\"2\" noCollision=\"True\" outworld=\"True\"><anim x=\"1\" y=\"0\" z=\"0\"/></object>"
+                + "<object name=\"b\" filename=\"cube.x\" animation=\"True\"/>"));
+            string saved = Path.Combine(w.Dir, "saved.xml");
+            scene.Save(saved);
+            RMScene again = new RMScene(w.Device);
+            again.Load(saved);
+
+            foreach (RMScene s in new[] { scene, again })
+            {
+                Assert.Equal(2, s.Objects.Count);
+                RMObject a = s.GetObject("a");
+                Assert.Equal(new Vector3(1.5f, 2, 3), a.Position);
+                Assert.Equal(0.5f, a.Rotation.Y);
+                Assert.Equal(new Vector3(2, 1, 1), a.Scaling);
+                Assert.True(a.NoCollision);
+                Assert.True(a.OutWorld);
+                Assert.Single(a.WayPoints);
+                Assert.EndsWith("cube.x", a.FileName);
+                RMLight l = s.GetLight("lum");
+                Assert.Equal(LightType.Point, l.Light.Type);
+                Assert.Equal(new Vector3(1, 2, 3), l.Light.Position);
+                Assert.True(l.OutWorld);
+                Assert.False(s.Camera.UseTarget);
+            }
+            Assert.IsType<RMAnime>(scene.GetObject("b"));
+            Assert.True(scene.Render());
+        }
+
+        [Fact]
+        public void PickObject_ReturnsTheNearestObjectUnderThePoint_AndNullOverEmptySpace()
+        {
+            RMScene scene = new RMScene(w.Device);
+            scene.Load(w.Scene("<object name=\"loin\" filename=\"cube.x\" z=\"10\" hx=\"3\" hy=\"3\" hz=\"3\"/>"
+                + "<object name=\"proche\" filename=\"cube.x\" z=\"5\"/><object name=\"cote\" filename=\"cube.x\" x=\"4\" z=\"5\"/>"));
+            Assert.True(scene.Render());
+            Assert.Equal("proche", scene.PickObject(400, 300).Name);
+            scene.GetObject("proche").Position.Y = 5;
+            Assert.Equal("loin", scene.PickObject(400, 300).Name);
+            Assert.Null(scene.PickObject(10, 10));
+        }
+
+        [Fact]
+        public void Collisions_FollowPositionsAndScales_AndRespectNoCollision()
+        {
+            RMScene scene = new RMScene(w.Device);
+            scene.Load(w.Scene("<object name=\"a\" filename=\"cube.x\"/><object name=\"b\" filename=\"cube.x\" x=\"3\"/>"));
+            RMObject a = scene.GetObject("a"), b = scene.GetObject("b");
+            Assert.False(a.CollideObject(b));
+            Assert.False(a.Collide(b.Position));
+            a.Scaling.X = 6;
+            Assert.True(a.CollideObject(b) && b.CollideObject(a));
+            Assert.True(a.Collide(b.Position));
+            a.Scaling.X = 1;
+            b.Position.X = 0.9f;
+            Assert.True(a.CollideObject(b));
+            Assert.True(scene.CanMove(new Vector3(0, 0, -2)));
+            Assert.False(scene.CanMove(new Vector3(0, 0, -0.9f)));
+            b.NoCollision = true;
+            Assert.False(a.CollideObject(b) || b.CollideObject(a) || b.Collide(a.Position));
+        }
+
+        [Fact]
+        public void Render_BuildsEachWorldFromItsPlace_DrawsOutWorldObjectsLast_AndReturnsFalseInsteadOfThrowing()
+        {
+            RMScene scene = new RMScene(w.Device);
+            scene.Load(w.Scene(""));
+            Recorder overlay = new Recorder(w.Device, "overlay"), world = new Recorder(w.Device, "world");
+            foreach (Recorder r in new[] { overlay, world }) { r.CreateFromX(w.Device, Path.Combine(w.Dir, "cube.x")); scene.AddObject(r); }
+            overlay.OutWorld = true;
+            world.Position = new Vector3(1, 2, 3);
+            world.Rotation.Y = (float)Math.PI / 2;
+            world.Scaling = new Vector3(2, 2, 2);
+            Recorder.Drawn.Clear();
+
+            Assert.True(scene.Render());
+
+            Assert.Equal(new[] { "world", "overlay" }, Recorder.Drawn);
+            Vector3 corner = Vector3.TransformCoordinate(new Vector3(1, 0, 0), world.WorldMatrix);
+            Assert.Equal(1, corner.X, 3);
+            Assert.Equal(2, corner.Y, 3);
+            Assert.Equal(1, corner.Z, 3);
+            scene.AddLight(new RMLight { Light = null });
+            Assert.False(scene.Render());
+        }
+    }
+}
