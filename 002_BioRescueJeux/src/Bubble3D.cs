@@ -19,8 +19,6 @@ using RMTools;
 using Gplaque;
 using Bio.Environnement;
 using Bio.Enumeration;
-using BioEnvironnement;
-using Bio.Communication;
 namespace BioRescue.Jeux
 {
     /// <summary>

@@ -3,23 +3,11 @@ using System.Windows.Forms ;
 using Microsoft.DirectX;
 using Microsoft.DirectX.Direct3D ;
 
-using RM3DChargement ;
-using RM3DMoteur ;
-using RM3DGestionEvenements ;
-using RM3DMoteurDispositifAffichage ; // CDispositifAffichage3D
-using RM3DMoteurUI ;
 
 using RMMathFunction;
 using RMTools ;
-using RMCollection ;
 
 using BioRescue.Structure ;
-using BioRescue.Structure.Jeux;
-using GestPlaques ;
-using RM3DPlugInJeuxW2006 ;
-using RM3DPlugInJeuxW2006.Structure ;
-using BioRescue.Chargement;
-using BioRescue.Sound;
 using BioRescue.Environnement;
 
 namespace BioRescue.Jeux

@@ -4,18 +4,8 @@ using Microsoft.DirectX;
 using Microsoft.DirectX.Direct3D;
 
 
-using RM.Initialisation;
-using RM.Affichage_3D;
-using RM.Utilitaires;
-using RM.Sons;
-using RM.Localisation;
-using RM.Erreurs;
 
 using BioRescue.Structure;
-using BioRescue.Interface;
-using BioRescue.Localisation;
-using BioRescue.Lecteur;
-using RM.Maths;
 
 namespace BioRescue.Jeux
 {

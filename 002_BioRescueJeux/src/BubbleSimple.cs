@@ -5,15 +5,8 @@ using System.Windows.Forms;
 using Microsoft.DirectX;
 using Microsoft.DirectX.Direct3D;
 
-using RM.Mathematic.BoundingBoxs;
-using RM.Mathematic.BasicShape;
 
-using RM._3DEngine;
-using RM.Sound.Wav;
-using RM.Mathematic.QuickHull3D;
-using RM.Conversion.Xml;
 
-using BioRescue.XmlParameter;
 namespace BioRescue.Jeux
 {
 	/// <summary>

@@ -1,8 +1,5 @@
 using System.Windows.Forms;
 using BioRescue.Structure;
-using BioEnvironment;
-using RM_Res;
-using Mathfunction;
 using Microsoft.DirectX;
 using Microsoft.DirectX.Direct3D;
 

@@ -18,7 +18,6 @@ using RM3DEngine;
 using Gplaque;
 using BioRescue.Structure;
 
-using Constantes = BioRescue.Jeux.BioRescueCityWalk.Constantes;
 using BioRescue.Jeux.BioRescueCityWalk;
 
 namespace BioRescue.Jeux

@@ -17,6 +17,8 @@ namespace BioRescue.Jeux
         #region Declaration des constantes
         public const int FORM_WITH = 800;
         public const int FORM_HEIGHT = 600;
+        public const int SCREEN_WIDTH = FORM_WITH;
+        public const int SCREEN_HEIGHT = FORM_HEIGHT;
         /// <summary>
         /// In milliseconds, so 5000 keeps the rules on screen for five seconds.
         /// </summary>

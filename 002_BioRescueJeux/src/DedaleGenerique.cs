@@ -8,7 +8,6 @@ using RMTools;
 using RMMathFunction;
 using Microsoft.DirectX;
 using Microsoft.DirectX.Direct3D;
-using Microsoft.VisualC;
 using System.Drawing;
 using Bio.Environnement;
 using Bio.Enumeration;

@@ -3,18 +3,8 @@ using System.Windows.Forms;
 using Microsoft.DirectX;
 using Microsoft.DirectX.Direct3D;
 
-using RM.Initialisation;
-using RM.Affichage_3D;
-using RM.Utilitaires;
-using RM.Sons;
-using RM.Localisation;
-using RM.Erreurs;
-using RM.Maths;
 
 using BioRescue.Structure;
-using BioRescue.Interface;
-using BioRescue.Localisation;
-using BioRescue.Lecteur;
 
 namespace BioRescue.Jeux
 {

@@ -2,13 +2,6 @@ using System;
 using System.Windows.Forms;
 using Microsoft.DirectX;
 using Microsoft.DirectX.Direct3D;
-using RM._3DEngine;
-using RM.Mathematic.BasicShape;
-using RM.Mathematic.BoundingBoxs;
-using RM.Mathematic.QuickHull3D;
-using RM.Sound.Wav;
-using RM.Conversion.Xml;
-using BioRescue.XmlParameter;
 namespace BioRescue.Jeux
 {
 	/// <summary>

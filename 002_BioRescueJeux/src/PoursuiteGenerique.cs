@@ -10,7 +10,6 @@ using Microsoft.DirectX.Direct3D;
 using Microsoft.DirectX.DirectInput;
 using Microsoft.DirectX.DirectSound;
 
-using Bio.Component;
 using Bio.Enumeration;
 using Bio.Environnement;
 

@@ -23,14 +23,9 @@ using RMTools;
 
 using Bio;
 using Bio.Enumeration;
-using Bio.GestionFichier;
-using Bio.GestionRessource;
 using Bio.Environnement;
 
 using BioRescue.Structure;
-using BioRescue.GestionErreur;
-using BioRescue.Gestions;
-using BioRescue.GestionRendu;
 
 
 
