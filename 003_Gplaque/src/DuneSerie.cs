@@ -24,6 +24,7 @@ internal sealed class DuneSerie : Plateforme {
 
 	public DuneSerie() {
 		plaqueType = Plaque.Dune;
+		iPlaqueLargeur				= (int)LARGEUR_PLAQUE;
 		bEmpreinteRetour			= false;
 	}// fin constructeur
     /////////////////////////////////////////////////////////////////////////////
@@ -164,6 +165,7 @@ internal sealed class DuneSerie : Plateforme {
         // The timestamp is in DateTime ticks (100 ns units) and is set only for frames that have a
         // computed centre.
         lTemps			= DateTime.Now.Ticks;
+        trameInfo       = new TrameInfo(0, null, ptCentre);
             
         OnCapture       = false; // La capture est finie
     }// CapteursAcquerir

@@ -2365,9 +2365,8 @@ namespace Gplaque
         {
             MemoryStream msFF = new MemoryStream(byArrays);
             System.IO.Compression.GZipStream csComp = new System.IO.Compression.GZipStream(msFF, System.IO.Compression.CompressionMode.Decompress);
-            byte[] retbuf = new byte[msFF.Length * 100];
-            int total = ReadAllBytesFromStream(csComp, retbuf);
-            MemoryStream msS = new MemoryStream(retbuf, 0, total);
+            MemoryStream msS = new MemoryStream();
+            csComp.CopyTo(msS);
             System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
             msS.Position = 0; ;
             SequenceInfo seq = (SequenceInfo)(bf.Deserialize(msS));
@@ -2377,19 +2376,6 @@ namespace Gplaque
             msFF.Dispose();
             csComp.Dispose();
             return seq;
-        }
-
-        private static int ReadAllBytesFromStream(Stream stream, byte[] buffer)
-        {
-            int totalBytesCopied = 0;
-
-            int bytesRead = 0;
-            while ((bytesRead = stream.Read(buffer, totalBytesCopied, 256)) != 0)
-            {
-                totalBytesCopied += bytesRead;
-            }
-
-            return totalBytesCopied;
         }
 
         #endregion Trame
@@ -2456,10 +2442,10 @@ namespace Gplaque
                 {
                     case BackGroundColor.Black:
                         penGrille = new System.Drawing.Pen(new System.Drawing.Drawing2D.HatchBrush(System.Drawing.Drawing2D.HatchStyle.ZigZag, System.Drawing.Color.Transparent, System.Drawing.Color.Gray), 1);
-                        penTalon = new Pen(Color.Black, 2);
-                        penCP = new Pen(Color.Black, 2);
-                        plActive.BackgroundColor = Color.White;
-                        brushBackGround = Brushes.White;
+                        penTalon = new Pen(Color.White, 2);
+                        penCP = new Pen(Color.White, 2);
+                        plActive.BackgroundColor = Color.Black;
+                        brushBackGround = Brushes.Black;
                         break;
                     case BackGroundColor.White:                                                //blanc
                         penGrille = new System.Drawing.Pen(new System.Drawing.Drawing2D.HatchBrush(System.Drawing.Drawing2D.HatchStyle.ZigZag, System.Drawing.Color.Transparent, System.Drawing.Color.Gray), 1);
@@ -2480,7 +2466,7 @@ namespace Gplaque
                 graphImage.Clear(plActive.BackgroundColor);
                 if (graphChenille != null)
                     graphChenille.Clear(Color.Black);
-                BitmapReady(this);
+                OnBitmapReady();
             }
             ptChenilleOld.X = -1;
             ptChenilleOld.Y = -1;
@@ -2942,7 +2928,7 @@ namespace Gplaque
             if (plActive == null)
                 return;
             graphImage.DrawLine(_pPen, _ptA.X * fPasCapteur, _ptA.Y * fPasCapteur, _ptB.X * fPasCapteur, _ptB.Y * fPasCapteur);
-            BitmapReady(this);
+            OnBitmapReady();
         }
 
         /// <summary>
@@ -2957,7 +2943,7 @@ namespace Gplaque
             if (plActive == null)
                 return;
             graphImage.FillEllipse(_brBrush, _ptA.X * fPasCapteur - _fTaillePoint / 2, _ptA.Y * fPasCapteur - _fTaillePoint / 2, _fTaillePoint, _fTaillePoint);
-            BitmapReady(this);
+            OnBitmapReady();
         }
 
         /// <summary>
@@ -3027,7 +3013,7 @@ namespace Gplaque
                 return;
             System.Drawing.SolidBrush brBrush = new System.Drawing.SolidBrush(System.Drawing.Color.BlueViolet);
             PeloteAffichePoint(graphImage, rectImg, brBrush, fPasCapteur);
-            BitmapReady(this);
+            OnBitmapReady();
         }
 
         /// <summary>
@@ -3070,7 +3056,7 @@ namespace Gplaque
             if (plActive == null)
                 return;
             PeloteAffiche(graphImage, penChenille, fPasCapteur, _iPosStart, _iPosEnd, graphChenille, bmpChenille);
-            BitmapReady(this);
+            OnBitmapReady();
         }
 
         /// <summary>
@@ -3081,7 +3067,7 @@ namespace Gplaque
             if (plActive == null)
                 return;
             PeloteAffiche(graphImage, penChenille, fPasCapteur, 0, sequenceInfo.TrameCount, graphChenille, bmpChenille);
-            BitmapReady(this);
+            OnBitmapReady();
         }
 
         /// <summary>
@@ -3151,7 +3137,7 @@ namespace Gplaque
                 return false;
             Pen pen1 = new Pen(Brushes.Blue, 1);
             PeloteAfficheDirection(graphImage, pen1, fPasCapteur, _fZoom);
-            BitmapReady(this);
+            OnBitmapReady();
             pen1.Dispose();
             return true;
         }
@@ -3209,7 +3195,7 @@ namespace Gplaque
             if (plActive == null)
                 return;
             PeloteAfficheZoom(graphImage, rectImg, penChenille, fPasCapteur, _fZoom);
-            BitmapReady(this);
+            OnBitmapReady();
         }
 
         /// <summary>
@@ -3346,7 +3332,7 @@ namespace Gplaque
                 return;
             Pen pen1 = new Pen(Color.Blue, 1);
             CentreGraviteAfficheAxeY(graphImage, rectImg, pen1, fPasCapteur);
-            BitmapReady(this);
+            OnBitmapReady();
         }
 
         /// <summary>
@@ -3359,7 +3345,7 @@ namespace Gplaque
                 return;
             Pen pen1 = new Pen(Color.Blue, 1);
             CentreGraviteAfficheAxeY(graphImage, rectImg, pen1, fPasCapteur, _fZoom);
-            BitmapReady(this);
+            OnBitmapReady();
         }
         /// <summary>
         /// Retourne un image de l'empreinte à la trame demandée

@@ -14,7 +14,7 @@ internal class WinPod : MediCapteur {
     public extern static int mcRelease();
 
     public WinPod() : base(48) { 
-	    plaqueType                  = Plaque.WinPosturo;
+	    plaqueType                  = Plaque.WinPod;
 	    iPlaqueLargeur				= 48;	
     } //fin constructeur
 

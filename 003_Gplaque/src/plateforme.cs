@@ -143,7 +143,7 @@ namespace Gplaque
 		public abstract float PasCapteur(float _fLongueur);
 
 		public Turn			TurnAcquisition { get { return turnAcquisition;  } set { turnAcquisition = value; } }
-		public virtual TrameInfo TrameInfo { get { return trameInfo;  } set {  trameInfo = value;  } }
+		public virtual TrameInfo TrameInfo { get { return trameInfo;  } set {  trameInfo = value; if (value != null) ptCentre = value.Centre; } }
 		public float		PressionDroite { get { return fPressionDroite; }  }
 		public float		PressionGauche { get {return fPressionGauche; }  }
 		public float		PressionUpLeft		{ get {return  fPressions[0];}  }
@@ -248,6 +248,8 @@ namespace Gplaque
 
 		public WinPosturo()
 		{
+			plaqueType = Plaque.WinPosturo;
+			iPlaqueLargeur = (int)PLATEFORM_WITH;
 		}
 
 
@@ -306,6 +308,7 @@ namespace Gplaque
 			// positive raw y moves up the plate. Raw input is divided by 10, so raw (100, 50)
 			// gives (30, 15); raw values beyond ±200 land outside xMin..xMax and yMin..yMax.
 			ptCentre = new PointF(20+_x/10   ,20-_y/10);
+			trameInfo = new TrameInfo(0, null, ptCentre);
 		}
 
 		public override int EmpreinteAcquerirNonBloc()
@@ -351,7 +354,7 @@ namespace Gplaque
 
 		public override TrameInfo TrameInfoToSequenceInfo(int _iDelay, ElementSauve _elt)
 		{
-			return new TrameInfo();
+			return new TrameInfo(_iDelay, null, ptCentre);
 		}
 
 		public override bool EmpreinteImage(Graphics pGraph, Rectangle pRectImg, ModeAffichage pMode)
