@@ -4,9 +4,11 @@
    in cm) for the centre and load of the PLATE_SCRIPT (plate_script.h), so that the weighted mean
    of the sensor positions is the centre; "Frequency", "Pga" and "Sysocal" are accepted without
    reply. The plate starts at the first command; a frame of three readings takes about 20 ms.
-   Runs until killed. */
+   Runs until killed, or until the program that started it ends. */
 #define _XOPEN_SOURCE 600
 #include <fcntl.h>
+#include <signal.h>
+#include <sys/prctl.h>
 #include <string.h>
 #include <termios.h>
 #include <unistd.h>
@@ -30,6 +32,7 @@ int main(void)
     size_t len = 0;
     int started = 0, master = posix_openpt(O_RDWR | O_NOCTTY), slave;
     struct termios tio;
+    prctl(PR_SET_PDEATHSIG, SIGTERM);
     if (master < 0 || grantpt(master) || unlockpt(master)) { perror("pty"); return 1; }
     /* The box keeps its own end open so that the port can be opened and closed freely. */
     slave = open(ptsname(master), O_RDWR | O_NOCTTY);
