@@ -312,6 +312,7 @@ namespace BioRescue.Jeux
 						iTempsDepart = Environment.TickCount;
 
 					bCentreAcq = true;
+					iRefTempsMvt = iRefTempsMvt2 = Environment.TickCount;
 
 					// Boucle de rendu
 					/////////////////
