@@ -11,7 +11,7 @@ using Xunit;
 
 namespace BioRescue.Tests
 {
-    /// <summary> One window and its 3D device for every engine test. </summary>
+    /// <summary> A window and its 3D device, for one test. </summary>
     public class EngineWindow : IDisposable
     {
         public readonly Form Form;
@@ -37,7 +37,11 @@ namespace BioRescue.Tests
             return file;
         }
 
-        public void Dispose() { Form.Dispose(); }
+        public void Dispose()
+        {
+            RM3DCore.Clean();
+            Form.Dispose();
+        }
     }
 
     /// <summary> An object that records when it is drawn, and shows its World matrix. </summary>
@@ -49,10 +53,10 @@ namespace BioRescue.Tests
         public override void Rendu() { Drawn.Add(Name); base.Rendu(); }
     }
 
-    public class EngineTests : IClassFixture<EngineWindow>
+    public class EngineTests : IDisposable
     {
-        readonly EngineWindow w;
-        public EngineTests(EngineWindow window) { w = window; }
+        readonly EngineWindow w = new EngineWindow();
+        public void Dispose() { w.Dispose(); }
 
         [Fact]
         public void SceneFile_LoadsObjectsLightsAndCamera_AndSaveThenLoadGivesThemBack()

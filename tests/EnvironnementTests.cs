@@ -12,10 +12,11 @@ namespace BioRescue.Tests
         public void DataFolders_AreReadFromTheSettingsFile_AndAMissingOneIsWrittenBack()
         {
             string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
-            File.WriteAllText(file, "<Application><Directory D3DDirectory=\"/data/D3D/\" SoundDirectory=\"\"/></Application>");
+            File.WriteAllText(file, "<Application><Directory VideoDirectory=\"/data/Video/\" SoundDirectory=\"\"/></Application>");
+            string programFile = BioRescueEnvironnement.ParamUserFile;
             BioRescueEnvironnement.ParamUserFile = file;
 
-            Assert.Equal("/data/D3D/", BioRescueEnvironnement.D3DDirectory);
+            Assert.Equal("/data/Video/", BioRescueEnvironnement.VideoDirectory);
             string son = BioRescueEnvironnement.SoundDirectory;
             string image = BioRescueEnvironnement.ImageDirectory;
             Assert.EndsWith("\\Son\\BioRescue\\", son);
@@ -27,6 +28,7 @@ namespace BioRescue.Tests
             Assert.Equal(son, dir.Attributes["SoundDirectory"].Value);
             Assert.Equal(image, dir.Attributes["ImageDirectory"].Value);
             Assert.EndsWith("BioRescue.chm", BioRescueEnvironnement.HelpFile);
+            BioRescueEnvironnement.ParamUserFile = programFile;
         }
 
         [Fact]

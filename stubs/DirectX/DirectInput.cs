@@ -63,7 +63,12 @@ namespace Microsoft.DirectX.DirectInput
         void OnKeyDown(object sender, KeyEventArgs e) { keys.Add(e.KeyCode); }
         void OnKeyUp(object sender, KeyEventArgs e) { keys.Remove(e.KeyCode); }
 
-        public KeyboardState GetCurrentKeyboardState() { return new KeyboardState(keys); }
+        /// <summary> The keys held down now: the window's pending messages are handled first. </summary>
+        public KeyboardState GetCurrentKeyboardState()
+        {
+            Application.DoEvents();
+            return new KeyboardState(keys);
+        }
         public void Acquire() { }
         public void Unacquire() { }
 
