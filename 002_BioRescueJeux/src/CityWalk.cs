@@ -837,7 +837,7 @@ namespace BioRescue.Jeux
 
             for (int i = scene.Lights.Count - 1; i >= 0; --i)
             {
-                if (scene.Objects[i].Name == "lightSplash")
+                if (scene.Lights[i].Name == "lightSplash")
                 {
                     scene.Lights.RemoveAt(i);
                     break;

@@ -790,25 +790,25 @@ namespace BioRescue.Jeux
 
             float deci;
 
-            // Each side uses its own limit: a shift equal to EnvNord maps to 3.5 units, so with
-            // EnvNord = 2 a shift of 1 gives 1.75.
+            // Each side uses its own limit: a shift equal to EnvEst maps to 3.5 units, so with
+            // EnvEst = 2 a shift of 1 gives 1.75.
             if (coord.X > 0)
             {
-                coord.X = 3.5f * coord.X / EnvNord;
+                coord.X = 3.5f * coord.X / EnvEst;
             }
             else
             {
-                // partie sud.
-                coord.X = 3.5f * coord.X / EnvSud;
+                coord.X = 3.5f * coord.X / EnvOuest;
             }
 
             if (coord.Y > 0)
             {
-                coord.Y = 2.5f * coord.Y / EnvEst;
+                // partie nord.
+                coord.Y = 2.5f * coord.Y / EnvNord;
             }
             else
             {
-                coord.Y = 2.5f * coord.Y / EnvOuest;
+                coord.Y = 2.5f * coord.Y / EnvSud;
             }
 
             coord2.X = coord.X - this.PFPoursuivant.X;
