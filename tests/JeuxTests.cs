@@ -32,7 +32,7 @@ namespace BioRescue.Tests
         [Fact]
         public void Bubble3D_ABubbleHeldFiveSecondsScores_AndTheRestPositionJustOutsideItDoesNot()
         {
-            // Moyen: bubble radius 0.65; the upper bubbles sit 0.375 above the rest position.
+            // Moyen: bubble radius 0.625; the upper bubbles sit 0.375 from the rest position.
             Assert.Equal(1, Jouer(1, 7, GameLevel.Moyen, "0 20 20", "5500 20 18"));
             Assert.Equal(0, Jouer(1, 7, GameLevel.Moyen, "0 20 20"));
         }
@@ -59,11 +59,63 @@ namespace BioRescue.Tests
         [Fact]
         public void Biosonore_TheSoundTargetIsReachedByCirclingAroundTheCentre()
         {
-            // Rules and calibration take the first 18 s; then the centre circles 1.5 cm around the middle.
-            string[] circle = Enumerable.Range(0, 200).Select(i => (17000 + i * 50) + " "
-                + (20 + 1.5 * Math.Cos(2 * Math.PI * i / 80)).ToString("F3", System.Globalization.CultureInfo.InvariantCulture) + " "
-                + (20 + 1.5 * Math.Sin(2 * Math.PI * i / 80)).ToString("F3", System.Globalization.CultureInfo.InvariantCulture)).ToArray();
-            Assert.Equal(1, Jouer(10, 4, GameLevel.Facile, new[] { "0 20 20" }.Concat(circle).ToArray()));
+            // Rules and calibration take the first 18 s; then the centre circles around the middle,
+            // 1.5 cm away then 2.3 cm away, a turn every 4 s, across every place a target can take.
+            string[] circle = Enumerable.Range(0, 400).Select(i => (17000 + i * 50) + " "
+                + (20 + (i / 80 % 2 == 0 ? 1.5 : 2.3) * Math.Cos(2 * Math.PI * i / 80)).ToString("F3", System.Globalization.CultureInfo.InvariantCulture) + " "
+                + (20 + (i / 80 % 2 == 0 ? 1.5 : 2.3) * Math.Sin(2 * Math.PI * i / 80)).ToString("F3", System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+            Assert.InRange(Jouer(10, 9, GameLevel.Facile, new[] { "0 20 20" }.Concat(circle).ToArray()), 1, 2);
+        }
+
+        [Fact]
+        public void Globe_ThePointerHeldOnTheCityScoresEachTempstat()
+        {
+            // Facile: one city, near 0N 90E where the pointer starts; Tempstat 2 s.
+            Assert.Equal(2, Jouer(8, 5, GameLevel.Facile, "0 20 20"));
+        }
+
+        [Fact]
+        public void Lettres_ALetterCarriedToTheGapScores()
+        {
+            // Each of the 8 letter places in turn (1.75 units a cm across, 1.25 up), held, then
+            // carried along the word; a wrong letter is put back, the right one scores.
+            double[][] letters = { new[] { -3.5, 0 }, new[] { -2.47, 1.75 }, new[] { 0, 2.5 }, new[] { 2.47, 1.75 },
+                                   new[] { 3.5, 0 }, new[] { 2.47, -1.75 }, new[] { 0, -2.5 }, new[] { -2.47, -1.75 } };
+            var script = new System.Collections.Generic.List<string> { "0 20 20" };
+            int t = 9000;
+            Func<double, double, string> at = (x, y) => (20 + x / 1.75).ToString("F3", System.Globalization.CultureInfo.InvariantCulture)
+                + " " + (20 - y / 1.25).ToString("F3", System.Globalization.CultureInfo.InvariantCulture);
+            foreach (double[] l in letters)
+            {
+                script.Add(t + " " + at(l[0], l[1])); t += 4000;
+                script.Add(t + " " + at(-1.2, 0)); t += 1800;
+                script.Add(t + " " + at(1.2, 0)); t += 1800;
+            }
+            script.Add(t + " 20 20");
+            Assert.InRange(Jouer(9, 70, GameLevel.Facile, script.ToArray()), 1, 3);
+            Assert.Equal(0, Jouer(9, 4, GameLevel.Facile, "0 20 20"));
+        }
+
+        [Fact]
+        public void CityWalk_EveryRowPassedScores_WhenTheWalkerKeepsOutOfItsLanes()
+        {
+            // Facile: one passer-by a row, never in the rightmost lane, where the walker leans.
+            Assert.Equal(2, Jouer(20, 8, GameLevel.Facile, "0 20 20", "5200 24 20"));
+        }
+
+        [Theory]
+        [InlineData(21)]
+        [InlineData(22)]
+        public void Dedale_ThePatientStandingStillReachesNoExit(int exercice)
+        {
+            Assert.Equal(0, Jouer(exercice, 4, GameLevel.Facile, "0 20 20"));
+        }
+
+        [Fact]
+        public void Ski_GatesWiderThanTheSlopeArePassedGoingStraight()
+        {
+            // Facile: gates 40 wide, 30 apart; at the lowest speed the first one is passed at 6 s.
+            Assert.Equal(1, Jouer(25, 8, GameLevel.Facile, "0 20 20"));
         }
 
         [Fact]

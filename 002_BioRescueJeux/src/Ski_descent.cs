@@ -462,11 +462,8 @@ namespace BioRescue.Jeux
 			this.OBdrapeaux[0].OBdroite.Position.Y = 0;
 			this.OBdrapeaux[0].OBdroite.Position.Z = 0;
 
-			this.OBdrapeaux[0].vectDroite = this.OBdrapeaux[0].OBdroite.Position;
-			this.OBdrapeaux[0].vectGauche = this.OBdrapeaux[0].OBgauche.Position;
-
-			// The rotations are computed at Z = 0 and then both flags are moved to Z = -5, so the
-			// stored positions and rotations differ in Z.
+			// The rotations are computed at Z = 0 and then both flags are moved to Z = -5, behind
+			// the skier's start; the stored positions are those at Z = -5.
 			this.OBdrapeaux[0].OBgauche.Rotation.X = GetRotX(this.OBdrapeaux[0].OBgauche.Position.X, this.OBdrapeaux[0].OBgauche.Position.Z, 0);
 			this.OBdrapeaux[0].OBdroite.Rotation.X = GetRotX(this.OBdrapeaux[0].OBdroite.Position.X, this.OBdrapeaux[0].OBdroite.Position.Z, 0);
 
@@ -475,6 +472,9 @@ namespace BioRescue.Jeux
 
 			this.OBdrapeaux[0].OBgauche.Position.Z = -5;
 			this.OBdrapeaux[0].OBdroite.Position.Z = -5;
+
+			this.OBdrapeaux[0].vectDroite = this.OBdrapeaux[0].OBdroite.Position;
+			this.OBdrapeaux[0].vectGauche = this.OBdrapeaux[0].OBgauche.Position;
 
 			for(int i=1;i<this.OBdrapeaux.Length;i++)
 			{	

@@ -45,16 +45,21 @@ namespace RMMathFunction
         }
 
         /// <summary>
-        /// Intersection des droites (a1, a2) et (b1, b2); false si elles sont parallèles
+        /// Intersection des droites (a1, a2) et (b1, b2), calculée sur leurs équations (un point
+        /// d'une droite horizontale ou verticale garde exactement son Y ou son X); false si elles
+        /// sont parallèles
         /// </summary>
         public static bool DroiteIntersection(PointF _a1, PointF _a2, PointF _b1, PointF _b2, ref PointF _ptRes)
         {
-            double dxa = _a2.X - _a1.X, dya = _a2.Y - _a1.Y;
-            double dxb = _b2.X - _b1.X, dyb = _b2.Y - _b1.Y;
-            double det = dxa * dyb - dya * dxb;
-            if (det == 0) return false;
-            double t = ((_b1.X - _a1.X) * dyb - (_b1.Y - _a1.Y) * dxb) / det;
-            _ptRes = new PointF((float)(_a1.X + t * dxa), (float)(_a1.Y + t * dya));
+            double ma = 0, ca = 0, mb = 0, cb = 0;
+            bool bA = DroiteEquation(_a1, _a2, ref ma, ref ca);
+            bool bB = DroiteEquation(_b1, _b2, ref mb, ref cb);
+            if (!bA && !bB) return false;
+            if (!bA) { _ptRes = new PointF(_a1.X, (float)(mb * _a1.X + cb)); return true; }
+            if (!bB) { _ptRes = new PointF(_b1.X, (float)(ma * _b1.X + ca)); return true; }
+            if (ma == mb) return false;
+            double x = (cb - ca) / (ma - mb);
+            _ptRes = new PointF((float)x, (float)(Math.Abs(ma) <= Math.Abs(mb) ? ma * x + ca : mb * x + cb));
             return true;
         }
 
