@@ -154,8 +154,8 @@ namespace Microsoft.DirectX.Direct3D
         readonly DeviceType deviceType;
         readonly Dictionary<TransformType, Matrix> transforms = new Dictionary<TransformType, Matrix>();
         Color clearColor = Color.Black;
-        readonly List<KeyValuePair<Point, KeyValuePair<string, KeyValuePair<Color, System.Drawing.Font>>>> texts =
-            new List<KeyValuePair<Point, KeyValuePair<string, KeyValuePair<Color, System.Drawing.Font>>>>();
+        struct FrameText { public string Text; public int X, Y; public Color Color; public System.Drawing.Font Font; }
+        readonly List<FrameText> texts = new List<FrameText>();
         bool inScene;
 
         public Device(int adapter, DeviceType deviceType, Control renderWindow, CreateFlags behaviorFlags, PresentParameters presentationParameters)
@@ -173,8 +173,6 @@ namespace Microsoft.DirectX.Direct3D
         public Material Material { get; set; }
         public bool Disposed { get; private set; }
         public DeviceCreationParameters CreationParameters { get { return new DeviceCreationParameters { DeviceType = deviceType }; } }
-        /// <summary> Draw calls counted since the device was created (a mesh is not drawn). </summary>
-        public int DrawCount { get; internal set; }
 
         /// <summary> A size of 0 (windowed) reports the size of the control. </summary>
         public PresentParameters PresentationParameters
@@ -220,8 +218,7 @@ namespace Microsoft.DirectX.Direct3D
 
         internal void AddText(string text, int x, int y, Color color, System.Drawing.Font font)
         {
-            texts.Add(new KeyValuePair<Point, KeyValuePair<string, KeyValuePair<Color, System.Drawing.Font>>>(new Point(x, y),
-                new KeyValuePair<string, KeyValuePair<Color, System.Drawing.Font>>(text, new KeyValuePair<Color, System.Drawing.Font>(color, font))));
+            texts.Add(new FrameText { Text = text, X = x, Y = y, Color = color, Font = font });
         }
 
         /// <summary> Paints the cleared colour and this frame's texts on the control. </summary>
@@ -235,9 +232,9 @@ namespace Microsoft.DirectX.Direct3D
                 using (Graphics g = Graphics.FromImage(frame))
                 {
                     g.Clear(Color.FromArgb(255, clearColor));
-                    foreach (var t in texts)
-                        using (SolidBrush brush = new SolidBrush(t.Value.Value.Key))
-                            g.DrawString(t.Value.Key, t.Value.Value.Value, brush, t.Key.X, t.Key.Y);
+                    foreach (FrameText t in texts)
+                        using (SolidBrush brush = new SolidBrush(t.Color))
+                            g.DrawString(t.Text, t.Font, brush, t.X, t.Y);
                 }
                 using (Graphics g = control.CreateGraphics())
                     g.DrawImageUnscaled(frame, 0, 0);
@@ -312,10 +309,10 @@ namespace Microsoft.DirectX.Direct3D
         public Vector3 BoundsMax { get { return new Vector3(radius, radius, radius); } }
         public bool Disposed { get; private set; }
         public void Dispose() { Disposed = true; }
+        /// <summary> Nothing is drawn; a disposed mesh throws, as the real one does. </summary>
         public void DrawSubset(int subset)
         {
             if (Disposed) throw new ObjectDisposedException("Mesh");
-            Device.DrawCount++;
         }
 
         static void Check(string file)

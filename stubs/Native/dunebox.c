@@ -6,6 +6,7 @@
    reply. The plate starts at the first command; a frame of three readings takes about 20 ms.
    Runs until killed, or until the program that started it ends. */
 #define _XOPEN_SOURCE 600
+#define _DEFAULT_SOURCE
 #include <fcntl.h>
 #include <signal.h>
 #include <sys/prctl.h>
