@@ -281,7 +281,7 @@ namespace RM3DEngine
             dist = float.MaxValue;
             if (mesh == null || bDisposed)
                 return false;
-            Matrix inverse = WorldMatrix();
+            Matrix world = WorldMatrix(), inverse = world;
             inverse.Invert();
             Vector3 o = Vector3.TransformCoordinate(origin, inverse);
             Vector3 d = dir;
@@ -303,7 +303,7 @@ namespace RM3DEngine
                 if (tmin > tmax)
                     return false;
             }
-            Vector3 hit = Vector3.TransformCoordinate(o + d * tmin, WorldMatrix());
+            Vector3 hit = Vector3.TransformCoordinate(o + d * tmin, world);
             dist = (hit - origin).Length();
             return true;
         }
