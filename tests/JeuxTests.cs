@@ -33,8 +33,8 @@ namespace BioRescue.Tests
         public void Bubble3D_ABubbleHeldFiveSecondsScores_AndTheRestPositionJustOutsideItDoesNot()
         {
             // Moyen: bubble radius 0.625; the upper bubbles sit 0.375 from the rest position.
-            Assert.Equal(1, Jouer(1, 7, GameLevel.Moyen, "0 20 20", "5500 20 18"));
-            Assert.Equal(0, Jouer(1, 7, GameLevel.Moyen, "0 20 20"));
+            Assert.Equal(1, Jouer(1, 8, GameLevel.Moyen, "0 20 20", "5500 20 18"));
+            Assert.Equal(0, Jouer(1, 8, GameLevel.Moyen, "0 20 20"));
         }
 
         [Fact]
