@@ -48,7 +48,6 @@ namespace Microsoft.DirectX.DirectSound
     {
         public bool Playing { get; set; }
         public bool BufferLost { get; set; }
-        public bool Looping { get; set; }
     }
 
     public class Buffer : IDisposable
@@ -139,7 +138,7 @@ namespace Microsoft.DirectX.DirectSound
             get
             {
                 bool on = playing && (looping || offsetSeconds + (DateTime.Now - start).TotalSeconds < Duration);
-                return new BufferStatus { Playing = on, Looping = on && looping };
+                return new BufferStatus { Playing = on };
             }
         }
     }
