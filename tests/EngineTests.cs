@@ -92,7 +92,7 @@ namespace BioRescue.Tests
         }
 
         [Fact]
-        public void PickObject_ReturnsTheNearestObjectUnderThePoint_AndNullOverEmptySpace()
+        public void PickObject_ReturnsTheNearestObjectUnderThePointSeenFromTheCamera_AndNullOverEmptySpace()
         {
             RMScene scene = new RMScene(w.Device);
             scene.Load(w.Scene("<object name=\"loin\" filename=\"cube.x\" z=\"10\" hx=\"3\" hy=\"3\" hz=\"3\"/>"
@@ -102,6 +102,9 @@ namespace BioRescue.Tests
             scene.GetObject("proche").Position.Y = 5;
             Assert.Equal("loin", scene.PickObject(400, 300).Name);
             Assert.Null(scene.PickObject(10, 10));
+            scene.Camera.Position = new Vector3(4, 0, 0);
+            Assert.True(scene.Render());
+            Assert.Equal("cote", scene.PickObject(400, 300).Name);
         }
 
         [Fact]

@@ -32,13 +32,17 @@ namespace BioRescue.Tests
         }
 
         [Fact]
-        public void GetScoreText_GivesTheSixLevelsOfAnAnalysis()
+        public void GetScoreText_GivesTheAnalysisOwnLevels_OrTheDefaultOnes()
         {
+            string[] own = BioRescueEnvironnement.GetScoreText(BioRescue.Constante.BioRescueConst.ANAL_PELOTE);
             string[] texts = BioRescueEnvironnement.GetScoreText(9999);
             Assert.Equal(7, texts.Length);
             Assert.All(texts, t => Assert.False(string.IsNullOrEmpty(t)));
             Assert.Equal(BioRescueString.MSG_ScoreNone.Trim(), texts[0]);
             Assert.Equal(BioRescueString.MSG_ScoreDefault.Split('\n')[3].Trim(), texts[5]);
+            Assert.Equal(BioRescueString.MSG_Score20.Split('\n')[0].Trim(), own[2]);
+            Assert.Equal(BioRescueString.MSG_Score20.Split('\n')[3].Trim(), own[5]);
+            Assert.NotEqual(texts[2], own[2]);
         }
     }
 }

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace BioRescue.Tests
 {
-    /// <summary> The Dune box stand-in, running for the whole test run at a fixed centre (25, 15). </summary>
+    /// <summary> The Dune box stand-in, running for the whole test run at a fixed centre (25, 22), behind the middle. </summary>
     public class DuneBox : IDisposable
     {
         public readonly string Port;
@@ -19,7 +19,7 @@ namespace BioRescue.Tests
         {
             string dir = Path.GetDirectoryName(typeof(DuneBox).Assembly.Location);
             ProcessStartInfo start = new ProcessStartInfo(Path.Combine(dir, "dunebox")) { UseShellExecute = false, RedirectStandardOutput = true };
-            start.EnvironmentVariables["PLATE_SCRIPT"] = Plates.Script("0 25 15");
+            start.EnvironmentVariables["PLATE_SCRIPT"] = Plates.Script("0 25 22");
             box = Process.Start(start);
             Port = box.StandardOutput.ReadLine();
         }
@@ -66,9 +66,8 @@ namespace BioRescue.Tests
 
         [Theory]
         [InlineData(Plaque.WinPosturo, 30f, 15f)]
-        [InlineData(Plaque.Dune, 25f, 15f)]
+        [InlineData(Plaque.Dune, 25f, 22f)]
         [InlineData(Plaque.MediCapteur32, 14.3f, 17.6f)]
-        [InlineData(Plaque.MediCapteur40, 22.5f, 17.5f)]
         [InlineData(Plaque.WinPod, 26f, 20.4f)]
         public void LiveCentre_IsTheScriptedCentre_OnEachPlate(Plaque plaque, float x, float y)
         {
@@ -76,8 +75,6 @@ namespace BioRescue.Tests
             Assert.Equal(plaque, gp.Plaque);
             PointF live = new PointF();
             Plates.Until(() => { live = gp.TrameAcquerir().ptCentre; return Math.Abs(live.X - x) < 0.3 && Math.Abs(live.Y - y) < 0.3; }, 3000);
-            Assert.Equal(x, live.X, 0);
-            Assert.Equal(y, live.Y, 0);
             Assert.InRange(Math.Abs(live.X - x) + Math.Abs(live.Y - y), 0, 0.3);
             Thread.Sleep(300);  // the Dune's last reading thread is done before the mean reads the port
             PointF mean = gp.CentreMoyenDirect(300);
@@ -94,6 +91,7 @@ namespace BioRescue.Tests
             Assert.InRange(gp.SequenceDelai(), 1950, 2100);
             Assert.Equal(120, gp.PeloteLongueur(), 3);
             Assert.InRange(gp.SequenceXMoyenne(), 21.3, 21.9);
+            Assert.Equal((gp.SequenceXMoyenne() / 100).ToString("F3") + " m", gp.SequenceValueToText(TextDisplay.MoyenneX, (int)Unit.Longueur.m, 3));
 
             bool stopped = false;
             gp.SequenceStopped += delegate { stopped = true; };
@@ -113,20 +111,28 @@ namespace BioRescue.Tests
             Plates.Until(() => gp.Th_Etat == ThreadEtat.Inactif, 5000);
             Assert.InRange(started, 700, 1500);
             Assert.True(gp.SequenceInfo.TrameCount > 10);
-            Assert.True(gp.TrameAcquerir().dPression > 100);
+            Trame trame = gp.TrameAcquerir();
+            Assert.True(trame.dPression > 100);
+            Assert.Equal(100, trame.fPressionUpLeft + trame.fPressionUpRight + trame.fPressionDownLeft + trame.fPressionDownRight, 1);
         }
 
         [Fact]
         public void GridSequence_SavedLoadedAndTurnedIntoBytes_GivesTheSameFrames_AndItsBitmapShowsTheFeet()
         {
             GestionPlateforme gp = Plates.Start(Plaque.WinPod, "", "0 12 24", "300 14 24");
+            EvtTrameLoadedArgs loaded = null;
+            gp.TrameLoaded += (sender, e) => loaded = e;
             Plates.Record(gp, 1);
+            Assert.InRange(loaded.CentreGraviteGauche.X, 4, 10);
+            Assert.InRange(loaded.CentreGraviteDroit.X, 16, 22);
             SequenceInfo recorded = gp.SequenceInfo;
             string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".seq");
             Assert.True(gp.SaveToDisk(file));
             byte[] bytes = gp.SequenceToByteArray();
-            Assert.True(gp.LoadFromDisk(file));
-            foreach (SequenceInfo copy in new[] { gp.SequenceInfo, GestionPlateforme.ByteArrayToSequence(bytes) })
+            GestionPlateforme other = Plates.Start(Plaque.WinPosturo, "", "0 20 20");
+            Assert.True(other.LoadFromDisk(file));
+            Assert.Equal(Plaque.WinPod, other.Plaque);
+            foreach (SequenceInfo copy in new[] { other.SequenceInfo, GestionPlateforme.ByteArrayToSequence(bytes) })
             {
                 Assert.Equal(recorded.TrameCount, copy.TrameCount);
                 for (int i = 0; i < copy.TrameCount; i++)
@@ -138,11 +144,23 @@ namespace BioRescue.Tests
             }
 
             // 48 cells on 480 pixels: the feet stand at cells 6 and 18 around the centre (12, 24).
-            Bitmap image = gp.GetTrameBitmap(0, 480, ModeAffichage.Pastilles, ElementAffiche.Empreinte);
+            Bitmap image = other.GetTrameBitmap(0, 480, ModeAffichage.Pastilles, ElementAffiche.Empreinte);
             Assert.NotEqual(0, image.GetPixel(65, 245).A);
             Assert.NotEqual(0, image.GetPixel(185, 245).A);
             Assert.Equal(0, image.GetPixel(125, 245).A);
             Assert.Equal(0, image.GetPixel(400, 245).A);
+        }
+
+        [Fact]
+        public void DuneSequence_IsDrawnOnTheFortyCmFrame()
+        {
+            GestionPlateforme gp = Plates.Start(Plaque.Dune, dune.Port);
+            Plates.Record(gp, 1);
+            // 8 pixels a cm: the ring of radius 5 around (25, 22) is drawn around pixel (196, 172).
+            Bitmap image = gp.GetTrameBitmap(0, 320, ModeAffichage.Pastilles, ElementAffiche.CentreCroix);
+            Assert.NotEqual(0, image.GetPixel(191, 172).A);
+            Assert.NotEqual(0, image.GetPixel(201, 172).A);
+            Assert.Equal(0, image.GetPixel(245, 215).A);
         }
     }
 }

@@ -18,8 +18,8 @@ internal sealed class DuneSerie : Plateforme {
     // Position des trois capteurs sur la plaque
     private PointF[] ptPosCapteur = new PointF[] {
         new PointF(20f, 0f),
-        new PointF(40f, 40f*(float)Math.Cos(Math.PI/3)),
-        new PointF(0f, 40f*(float)Math.Cos(Math.PI/3))
+        new PointF(40f, 40f*(float)Math.Sin(Math.PI/3)),
+        new PointF(0f, 40f*(float)Math.Sin(Math.PI/3))
     };
 
 	public DuneSerie() {
@@ -84,7 +84,7 @@ internal sealed class DuneSerie : Plateforme {
     }
     ///////////////////////	
     override public float xMax() {
-        return 31;
+        return LARGEUR_PLAQUE;
     }
     ///////////////////////
     override public float xMin() {
@@ -92,7 +92,7 @@ internal sealed class DuneSerie : Plateforme {
     }
     ///////////////////////
     override public float yMax() {
-        return 31;
+        return LARGEUR_PLAQUE;
     }
     ///////////////////////
     override public float yMin() {
@@ -248,9 +248,8 @@ internal sealed class DuneSerie : Plateforme {
     }//fin EmpreinteAcquerirNonBloc 
     ///////////////////////	
     override public float PasCapteur(float _fLongueur) {
-        // Step between sensors: 32 sensors across the given length, for example 40 cm / 32 = 1.25
-        // cm.
-        return (_fLongueur/32); // 32 capteurs qui couvrent la surface
+        // Length per cm of the 40 cm plate, for example 320 pixels / 40 = 8 pixels per cm.
+        return (_fLongueur/LARGEUR_PLAQUE);
     }//fin PasCapteurs
     ///////////////////////
     override public PointF	TalonGaucheExterieur() {

@@ -398,7 +398,7 @@ namespace Gplaque
         {
             if (TrameLoaded != null)
             {
-                e.Init(plActive.CentreGravite, plActive.CentreGraviteDroit, plActive.CentreGraviteGauche,
+                e.Init(plActive.CentreGravite, plActive.CentreGraviteGauche, plActive.CentreGraviteDroit,
                     plActive.TalonDroit, plActive.TalonGauche,
                     plActive.PressionDroite, plActive.PressionGauche,
                     plActive.SurfaceDroite, plActive.SurfaceGauche,0,
@@ -416,7 +416,7 @@ namespace Gplaque
         {
             if (TrameLoaded != null)
             {
-                e.Init(plActive.CentreGravite, plActive.CentreGraviteDroit, plActive.CentreGraviteGauche,
+                e.Init(plActive.CentreGravite, plActive.CentreGraviteGauche, plActive.CentreGraviteDroit,
                     plActive.TalonDroit, plActive.TalonGauche,
                     plActive.PressionDroite, plActive.PressionGauche,
                     plActive.SurfaceDroite, plActive.SurfaceGauche,trame,
@@ -2186,14 +2186,11 @@ namespace Gplaque
             {
                 case TextDisplay.TranslationX:
                     return SequenceNbPassageCentre(true).ToString();
-                case TextDisplay.VarianceX:
-                    dVal = SequenceXVariance();
-                    break;
                 case TextDisplay.EcartX:
-                    dVal = SequenceXEcartType();
+                    dVal = SequenceXEcartType() * 10;
                     break;
                 case TextDisplay.MoyenneX:
-                    dVal = SequenceXMoyenne();
+                    dVal = SequenceXMoyenne() * 10;
                     break;
                 case TextDisplay.Longueur:
                     dVal = PeloteLongueur();
@@ -2216,16 +2213,17 @@ namespace Gplaque
                     switch ((Unit.LongSurf)_iUnit)
                     {
                         case Unit.LongSurf.Cm_Cm2:
-                            return Unit.Unit.Cm_Cm2ToCm_Mm2(dVal).ToString("F" + _iRound) + " " + Unit.Unit.ToString(Unit.LongSurf.Cm_Cm2);
+                            return Unit.Unit.Mm_Cm2ToCm_Cm2(dVal).ToString("F" + _iRound) + " " + Unit.Unit.ToString(Unit.LongSurf.Cm_Cm2);
                         case Unit.LongSurf.Cm_Mm2:
-                            return Unit.Unit.Cm_Cm2ToMm_Mm2(dVal).ToString("F" + _iRound) + " " + Unit.Unit.ToString(Unit.LongSurf.Cm_Mm2);
+                            return Unit.Unit.Cm_Cm2ToCm_Mm2(Unit.Unit.Mm_Cm2ToCm_Cm2(dVal)).ToString("F" + _iRound) + " " + Unit.Unit.ToString(Unit.LongSurf.Cm_Mm2);
                         case Unit.LongSurf.Mm_Cm2:
-                            return Unit.Unit.Mm_Cm2ToCm_Cm2(dVal).ToString("F" + _iRound) + " " + Unit.Unit.ToString(Unit.LongSurf.Mm_Cm2);
+                            return dVal.ToString("F" + _iRound) + " " + Unit.Unit.ToString(Unit.LongSurf.Mm_Cm2);
                         default:
                             return "";
                     }
+                case TextDisplay.VarianceX:
                 case TextDisplay.Surface:
-                    dVal = PeloteSurfaceEllipse();
+                    dVal = _tdInfo == TextDisplay.VarianceX ? SequenceXVariance() : PeloteSurfaceEllipse();
                     switch ((Unit.Surface)_iUnit)
                     {
                         case Unit.Surface.mm2:
@@ -2315,7 +2313,7 @@ namespace Gplaque
                 System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
                 FileStream open = File.Open(_sFileName, FileMode.Open);
                 open.Position = 0;
-                sequenceInfo = (SequenceInfo)(bf.Deserialize(open));
+                SequenceInfo = (SequenceInfo)(bf.Deserialize(open));
                 open.Close();
                 return true;
             }
@@ -2648,7 +2646,7 @@ namespace Gplaque
 
 
             //affiche le temps
-            if (((_iInfoAffiche & (int)ElementAffiche.Temps) != 0) && sequenceInfo.TrameCount > 0)
+            if (((_iInfoAffiche & (int)ElementAffiche.Temps) != 0) && sequenceInfo != null && sequenceInfo.TrameCount > 0)
             {
                 try
                 {

@@ -17,7 +17,6 @@ namespace Unit
     public static class Unit
     {
         public static double Cm_Cm2ToCm_Mm2(double _d) { return _d / 100; }
-        public static double Cm_Cm2ToMm_Mm2(double _d) { return _d / 10; }
         public static double Mm_Cm2ToCm_Cm2(double _d) { return _d / 10; }
         public static double Cm2ToMm2(double _d) { return _d * 100; }
         /// <summary> Millisecondes en secondes </summary>

@@ -192,8 +192,8 @@ namespace Gplaque
 		public virtual void		ColorTableInitialize(TableDeCouleur _tdc) {}
 
 		/// <summary>
-		/// Snapshot of the current measurements; fPressions, bEmpreinteRetour and iPlaqueLargeur
-		/// are not copied into the Trame.
+		/// Snapshot of the current measurements; bEmpreinteRetour and iPlaqueLargeur are not
+		/// copied into the Trame.
 		/// </summary>
 		public virtual Trame ToTrame()
 		{
@@ -211,6 +211,10 @@ namespace Gplaque
 			trame.ptCentreGauche = ptCentreGauche;
 			trame.ptTalonDroit = ptTalonDroit;
 			trame.ptTalonGauche = ptTalonGauche;
+			trame.fPressionUpLeft = fPressions[0];
+			trame.fPressionUpRight = fPressions[1];
+			trame.fPressionDownLeft = fPressions[2];
+			trame.fPressionDownRight = fPressions[3];
 			return trame;
 		}
 

@@ -164,7 +164,7 @@ namespace RM3DEngine
 
         /// <summary>
         /// Advances the trames and the way points, builds World, sets the object's render states and
-        /// draws it. Never throws: an object that cannot be drawn is skipped.
+        /// draws it. What fails here is thrown to the scene, whose frame then fails.
         /// </summary>
         public void Render(RMCamera camera)
         {
@@ -190,10 +190,6 @@ namespace RM3DEngine
                 device.RenderState.AlphaBlendEnable = Transparency < 1f;
                 device.SetTransform(TransformType.World, World);
                 Rendu();
-            }
-            catch (Exception e)
-            {
-                Console.WriteLine("RMObject " + sName + ": " + e.Message);
             }
             finally
             {

@@ -369,6 +369,8 @@ namespace RM3DEngine
         public RMObject PickObject(int x, int y)
         {
             Vector3 v, vDirProj;
+            // The frame leaves the overlay's static view on the device: the ray starts from the camera.
+            camera.Evaluate();
             Matrix matriceProjection = RM3DCore.D3DDevices[iD3DDeviceID].GetTransform(Microsoft.DirectX.Direct3D.TransformType.Projection);
             // The cursor is mapped to the range -1..1 and divided by the projection scale, which
             // gives a view-space direction at depth 1. On an 800 pixel wide back buffer, x = 600

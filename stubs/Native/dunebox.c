@@ -1,7 +1,7 @@
 /* Stand-in for the Dune plate's box. It opens a pseudo-terminal, prints the path of its serial
    end, and answers the Dune protocol: "Read n\r\n" gives the 20-byte reply
-   "Read n\r\nn=HHHHHH\r\n> " with the reading of sensor n (1: (20, 0), 2: (40, 20), 3: (0, 20),
-   in cm) for the centre and load of the PLATE_SCRIPT (plate_script.h), so that the weighted mean
+   "Read n\r\nn=HHHHHH\r\n> " with the reading of sensor n (1: (20, 0), 2: (40, H), 3: (0, H),
+   in cm, H = 40 sin(pi/3): the corners of a triangle of side 40) for the centre and load of the PLATE_SCRIPT (plate_script.h), so that the weighted mean
    of the sensor positions is the centre; "Frequency", "Pga" and "Sysocal" are accepted without
    reply. The plate starts at the first command; a frame of three readings takes about 20 ms.
    Runs until killed, or until the program that started it ends. */
@@ -16,12 +16,13 @@
 #include "plate_script.h"
 
 #define STANDING_LOAD 30000.0
+#define H 34.641016 /* 40 sin(pi/3) */
 
 static void reading(int n, char *out)
 {
     double x, y, load, l;
     script_now(20, STANDING_LOAD, &x, &y, &load);
-    l = n == 1 ? 1 - y / 20 : n == 2 ? (x - 20 + y) / 40 : (20 - x + y) / 40;
+    l = n == 1 ? 1 - y / H : n == 2 ? (x - 20) / 40 + y / (2 * H) : (20 - x) / 40 + y / (2 * H);
     l = l < 0 ? 0 : load * l;
     if (l > 0xFFFFFF) l = 0xFFFFFF;
     sprintf(out, "Read %d\r\n%d=%06X\r\n> ", n, n, (unsigned)(l + 0.5));
