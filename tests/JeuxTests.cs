@@ -17,30 +17,57 @@ namespace BioRescue.Tests
     /// </summary>
     public class JeuxTests
     {
-        static int Jouer(int exercice, int secondes, GameLevel niveau, params string[] script)
+        static DescripteurDeJeu Descripteur(int secondes, GameLevel niveau, params string[] script)
         {
             Environment.SetEnvironmentVariable("PLATE_SCRIPT", Plates.Script(script));
             DescripteurDeJeu d = new DescripteurDeJeu { plaque = Plaque.WinPosturo, sPlaqueParam = "", gameLevel = niveau, iDuree = secondes };
             d.fEnvNord = d.fEnvSud = d.fEnvEst = d.fEnvOuest = d.fEnvNordEst = d.fEnvNordOuest = d.fEnvSudEst = d.fEnvSudOuest = 2;
+            return d;
+        }
+
+        static int Jouer(int exercice, int secondes, GameLevel niveau, params string[] script)
+        {
             using (CJeux jeux = new CJeux())
             {
                 jeux.Show();
-                return jeux.Jouer(exercice, d);
+                return jeux.Jouer(exercice, Descripteur(secondes, niveau, script));
             }
         }
 
-        [Fact]
-        public void Bubble3D_ABubbleHeldFiveSecondsScores_AndTheRestPositionJustOutsideItDoesNot()
+        /// <summary> Plays the simple maze (exercise 22) on a parameter file of one level, and runs during its calibration. </summary>
+        static int JouerDedale(string dimensions, int secondes, Action<DedaleSimple> pendantLaCalibration, params string[] script)
         {
-            // Moyen: bubble radius 0.625; the upper bubbles sit 0.375 from the rest position.
-            Assert.Equal(1, Jouer(1, 8, GameLevel.Moyen, "0 20 20", "5500 20 18"));
-            Assert.Equal(0, Jouer(1, 8, GameLevel.Moyen, "0 20 20"));
+            string file = Plates.Script("<Game><Level ID=\"Facile\" " + dimensions + "/></Game>");
+            using (CJeux jeux = new CJeux())
+            using (Timer calibration = new Timer { Interval = 500 })
+            {
+                DedaleSimple dedale = new DedaleSimple(jeux, file, BioRescue.Environnement.BioRescueEnvironnement.D3DDirectory);
+                calibration.Tick += delegate { calibration.Stop(); pendantLaCalibration(dedale); };
+                jeux.Show();
+                calibration.Start();
+                return dedale.Jouer(Descripteur(secondes, GameLevel.Facile, script));
+            }
         }
 
-        [Fact]
-        public void BubbleSimple_ABubbleAroundTheRestPositionScoresEveryFiveSeconds()
+        static object Champ(object o, string nom)
         {
-            Assert.Equal(1, Jouer(14, 6, GameLevel.Facile, "0 20 20"));
+            return typeof(DedaleGenerique).GetField(nom, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+        }
+
+        static bool Mur(object cellule, string cote)
+        {
+            return (bool)cellule.GetType().GetProperty(cote).GetValue(cellule, null);
+        }
+
+        [Theory]
+        [InlineData(1)]
+        [InlineData(14)]
+        public void Bubble_AnUpperBubbleHeldFiveSecondsScores_AndTheRestPositionDoesNot(int exercice)
+        {
+            // Moyen: bubble radius 0.625; the upper bubbles (NW, N, NE) sit 0.375 from the rest
+            // position, 2 cm of lean: each is held in turn, so the one drawn is held whichever it is.
+            Assert.InRange(Jouer(exercice, 20, GameLevel.Moyen, "0 20 20", "5500 18.586 18.586", "11500 20 18", "17500 21.414 18.586", "23500 20 20"), 1, 3);
+            Assert.Equal(0, Jouer(exercice, 8, GameLevel.Facile, "0 20 20"));
         }
 
         [Fact]
@@ -68,10 +95,12 @@ namespace BioRescue.Tests
         }
 
         [Fact]
-        public void Globe_ThePointerHeldOnTheCityScoresEachTempstat()
+        public void Globe_ThePointerLedOntoTheCityScoresEachTempstat_AndStandingStillDoesNot()
         {
-            // Facile: one city, near 0N 90E where the pointer starts; Tempstat 2 s.
-            Assert.Equal(2, Jouer(8, 5, GameLevel.Facile, "0 20 20"));
+            // Facile: one city, Manila, 34 degrees from 0N 90E where the pointer starts; leaning
+            // right turns the pointer east onto it; Tempstat 2 s.
+            Assert.InRange(Jouer(8, 10, GameLevel.Facile, "0 20 20", "5500 23 20", "12500 20 20"), 1, 5);
+            Assert.Equal(0, Jouer(8, 5, GameLevel.Facile, "0 20 20"));
         }
 
         [Fact]
@@ -82,7 +111,7 @@ namespace BioRescue.Tests
             double[][] letters = { new[] { -3.5, 0 }, new[] { -2.47, 1.75 }, new[] { 0, 2.5 }, new[] { 2.47, 1.75 },
                                    new[] { 3.5, 0 }, new[] { 2.47, -1.75 }, new[] { 0, -2.5 }, new[] { -2.47, -1.75 } };
             var script = new System.Collections.Generic.List<string> { "0 20 20" };
-            int t = 9000;
+            int t = 10000;
             Func<double, double, string> at = (x, y) => (20 + x / 1.75).ToString("F3", System.Globalization.CultureInfo.InvariantCulture)
                 + " " + (20 - y / 1.25).ToString("F3", System.Globalization.CultureInfo.InvariantCulture);
             foreach (double[] l in letters)
@@ -97,18 +126,102 @@ namespace BioRescue.Tests
         }
 
         [Fact]
-        public void CityWalk_EveryRowPassedScores_WhenTheWalkerKeepsOutOfItsLanes()
+        public void CityWalk_EveryRowPassedScores_UnlessItsPasserByWalksIntoTheWalker()
         {
-            // Facile: one passer-by a row, never in the rightmost lane, where the walker leans.
-            Assert.Equal(2, Jouer(20, 8, GameLevel.Facile, "0 20 20", "5200 24 20"));
+            // Facile: one passer-by a row, in one of 7 lanes drawn at random; the walker leans right.
+            // Each row that passes the walker is seen with the lane of its passer-by.
+            int passages = 0, heurts = 0;
+            float[] z = { float.NaN, float.NaN, float.NaN, float.NaN }, x = new float[4];
+            using (CJeux jeux = new CJeux())
+            {
+                CityWalk city = new CityWalk(jeux, System.IO.Path.Combine(Bio.Environnement.BioEnvironnement.UserDirectory, "PCity.xml"), BioRescue.Environnement.BioRescueEnvironnement.D3DDirectory);
+                Action regarde = () =>
+                {
+                    Array rangs = (Array)typeof(CityWalk).GetField("rmObjChars", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(city);
+                    var scene = (RM3DEngine.RMScene)typeof(CityWalk).GetField("scene", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(city);
+                    for (int i = 0; rangs != null && i < 4; i++)
+                    {
+                        object p = rangs.GetValue(i, 0);
+                        var o = (RM3DEngine.RMObject)p.GetType().GetField("rmObjChar").GetValue(p);
+                        if (o.Position.Z > z[i] + 1)
+                        {
+                            passages++;
+                            // The rule: a hit when the walker stands in the passer-by's lane, 11/7 wide.
+                            if (scene.Camera.Position.X >= x[i] && scene.Camera.Position.X <= x[i] + 11f / 7) heurts++;
+                        }
+                        z[i] = o.Position.Z;
+                        x[i] = o.Position.X;
+                    }
+                };
+                using (Timer regard = new Timer { Interval = 10 })
+                {
+                    regard.Tick += delegate { regarde(); };
+                    jeux.Show();
+                    regard.Start();
+                    int score = ((IExercice)city).Jouer(Descripteur(8, GameLevel.Facile, "0 20 20", "5200 24 20"));
+                    regarde();
+                    Assert.InRange(passages, 2, 3);
+                    Assert.Equal(passages - heurts, score);
+                }
+            }
         }
 
-        [Theory]
-        [InlineData(21)]
-        [InlineData(22)]
-        public void Dedale_ThePatientStandingStillReachesNoExit(int exercice)
+        [Fact]
+        public void Dedale3D_ThePatientStandingStillReachesNoExit()
         {
-            Assert.Equal(0, Jouer(exercice, 4, GameLevel.Facile, "0 20 20"));
+            Assert.Equal(0, Jouer(21, 4, GameLevel.Facile, "0 20 20"));
+        }
+
+        [Fact]
+        public void Dedale_LeaningThroughTheExitOfTheMazeScores()
+        {
+            // A maze of one cell: leaning right, left, forward then back crosses each of its sides.
+            Assert.InRange(JouerDedale("DimentionX=\"1\" DimentionY=\"1\"", 15, d => { }, "0 20 20", "7000 23 20", "10000 17 20", "13000 20 17", "16000 20 23", "19000 20 20"), 1, 3);
+        }
+
+        [Fact]
+        public void Dedale_EveryMazeJoinsAllItsCellsToTheStart_AndItsExitsTakeEveryPlaceOfTheBorder()
+        {
+            // 300 mazes of 4 x 4 built by the game during its calibration: their walls and exits.
+            var labyrinthes = new System.Collections.Generic.List<bool[,,]>();
+            var sorties = new System.Collections.Generic.HashSet<string>();
+            JouerDedale("DimentionX=\"4\" DimentionY=\"4\"", 1, dedale =>
+            {
+                for (int tirage = 0; tirage < 300; tirage++)
+                {
+                    typeof(DedaleGenerique).GetMethod("InitLabyrinthe", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dedale, null);
+                    Array cellules = (Array)Champ(dedale, "labyrinthe");
+                    bool[,,] murs = new bool[4, 4, 2];
+                    for (int x = 0; x < 4; x++)
+                        for (int y = 0; y < 4; y++) { murs[x, y, 0] = Mur(cellules.GetValue(x, y), "Droite"); murs[x, y, 1] = Mur(cellules.GetValue(x, y), "Bas"); }
+                    labyrinthes.Add(murs);
+                    float xs = (float)Champ(dedale, "fXcelSortie"), ys = (float)Champ(dedale, "fYcelSortie");
+                    sorties.Add(xs == 0 ? "gauche " + ys : xs == 20 ? "droite " + ys : ys == 0 ? "haut " + xs : "bas " + xs);
+                }
+            }, "0 20 20");
+
+            Assert.Equal(300, labyrinthes.Count);
+            foreach (bool[,,] murs in labyrinthes)
+            {
+                // The cells reached from the start (2, 2) through the open walls.
+                var atteintes = new System.Collections.Generic.HashSet<Tuple<int, int>> { Tuple.Create(2, 2) };
+                var aVoir = new System.Collections.Generic.Stack<Tuple<int, int>>(atteintes);
+                while (aVoir.Count > 0)
+                {
+                    Tuple<int, int> c = aVoir.Pop();
+                    int x = c.Item1, y = c.Item2;
+                    var voisines = new System.Collections.Generic.List<Tuple<int, int>>();
+                    if (x < 3 && !murs[x, y, 0]) voisines.Add(Tuple.Create(x + 1, y));
+                    if (y < 3 && !murs[x, y, 1]) voisines.Add(Tuple.Create(x, y + 1));
+                    if (x > 0 && !murs[x - 1, y, 0]) voisines.Add(Tuple.Create(x - 1, y));
+                    if (y > 0 && !murs[x, y - 1, 1]) voisines.Add(Tuple.Create(x, y - 1));
+                    foreach (var v in voisines) if (atteintes.Add(v)) aVoir.Push(v);
+                }
+                Assert.Equal(16, atteintes.Count);
+            }
+            // Four sides of four cells each: every place of the border holds an exit in some maze.
+            Assert.Equal(16, sorties.Count);
+            Assert.True(labyrinthes.Select(m => string.Concat(m.Cast<bool>().Select(b => b ? 1 : 0))).Distinct().Count() > 100);
         }
 
         [Fact]

@@ -367,13 +367,13 @@ namespace BioRescue.Jeux
             int iSegment = iCompteurZone % 5;
             switch (iMode)
             {
-                // Mode 0 picks any index that rdm.Next(0, 7) can return.
+                // Mode 0 picks any of the 8 bubbles, 0 to 7.
                 case 0:
                     iIndexBulle = rdm.Next(0, 7);
                     break;
-                // Modes 1–4 draw 0 or 1 and add an offset to get two neighbouring directions. In
-                // mode 3, offset 7 gives 7 or 8, and 8 wraps to 0, so the normal pair is SW/S.
-                // Every fifth bubble uses offset 3, giving NE/N.
+                // Modes 1–4 draw 0, 1 or 2 and add an offset to get three neighbouring directions.
+                // In mode 3, offset 7 gives 7, 8 or 9, which wrap to 7, 0 and 1, so the normal
+                // bubbles are SW/S/SE. Every fifth bubble uses offset 3, giving NE/N/NW.
                 case 3:
                     iIndexBulle = rdm.Next(0, 2);
                     if (iSegment != 0) iIndexBulle += 7;
@@ -395,7 +395,7 @@ namespace BioRescue.Jeux
                     else iIndexBulle += 1;
                     break;
             }
-            // The wrap keeps offsets of 7 plus 1 inside the 0..7 table.
+            // The wrap keeps offsets of 7 plus 1 or 2 inside the 0..7 table.
             iIndexBulle %= 8;
             PFBulle = TPFBulle[iIndexBulle];
             PFPoisson.X = PFDepartPoisson.X;
@@ -839,4 +839,22 @@ namespace BioRescue.Jeux
 
 
     }//fin class
+    public class Bubble3D : Bubble3Dgenerique, IExercice
+    {
+        public Bubble3D(Form _fFormRender, string _sFicParamXml,string _sD3Ddirectory)
+            : base(_fFormRender, _sFicParamXml, _sD3Ddirectory)
+        {
+        }
+        /// <summary>
+        /// Gere la boucle du jeu avec une repere FPS_Transf
+        /// </summary>
+        /// <param name="ddj_Parametres"></param>
+        /// <returns></returns>
+        public new int Jouer(DescripteurDeJeu ddj_Parametres)
+        {
+            // Runs the shared loop in the FPS_TRANSF reference mode with the side option off.
+            return base.Jouer(ddj_Parametres, (int)ModeRepereParRapportAuPlan.FPS_TRANSF, false);
+        }
+
+    }
 }//fin namespace

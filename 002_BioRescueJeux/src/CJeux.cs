@@ -33,7 +33,7 @@ namespace BioRescue.Jeux
 
 			// Maps exercise numbers to classes. Numbers 23 and 24, and any unknown number, fall
 			// back to Ski_descent. Several exercises share one parameter file: the bubble ones
-			// read PBulle3D.xml and 10 to 13 and 19 read PBiosonore.xml.
+			// read PBulle3D.xml, 10 to 13 read PBiosonore.xml and 6 and 19 read PPoursuivant.xml.
 			switch (_iJeu)
 			{
 				case 1:
@@ -109,7 +109,7 @@ namespace BioRescue.Jeux
 						Environnement.BioRescueEnvironnement.D3DDirectory);
 					break;
 				case 19:
-					exercice = new PoursuiteSimple(this, Path.Combine(Bio.Environnement.BioEnvironnement.UserDirectory, "PBiosonore.xml"),
+					exercice = new PoursuiteSimple(this, Path.Combine(Bio.Environnement.BioEnvironnement.UserDirectory, "PPoursuivant.xml"),
 						Environnement.BioRescueEnvironnement.D3DDirectory);
 					break;
 				case 20:

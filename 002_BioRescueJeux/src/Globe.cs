@@ -172,9 +172,8 @@ namespace BioRescue.Jeux
                     Scene.DelText2D("Evaluation").Dispose();
                     Scene.GetObject("progbar").Position.Z = -10;
                     Scene.GetObject("splash").Position.Z = -10;
-                    // Next(Count - 1) with an upper bound that is not included would never pick
-                    // the last city; with one city the bound is 0. Villes must hold at least one
-                    // city or the indexer throws.
+                    // Next(Count - 1) picks any city, the last one included; with one city the
+                    // bound is 0. Villes must hold at least one city or the indexer throws.
                     iVille = rdm.Next(Villes.Count - 1);
                     ActVille = Villes[iVille];
                     VilleEntre();

@@ -997,8 +997,8 @@ namespace BioRescue.Jeux
             {
                 do
                 {
-                    // Picks letters 1 to 25, so 'Z' never appears as a wrong letter; with 25
-                    // choices and at most 8 taken, the loop always ends.
+                    // Picks letters 1 to 26; with 26 choices and at most 8 taken, the loop always
+                    // ends.
                     let = rdm.Next(25) + 1;
                 }
                 while (this.letens.Contains(let));
@@ -1255,8 +1255,8 @@ namespace BioRescue.Jeux
         private void NouveauMot()
         {
             int i;
-            // Random.Next(n - 1) never returns the last entry of Mots, which is the empty piece
-            // when the file ends with a line break.
+            // Next(n - 1) can return the last entry of Mots, so the file ends without a line
+            // break.
             i = rdm.Next(this.Mots.Length - 1);
             this.ActMot = this.Mots[i];
         }
@@ -1270,8 +1270,7 @@ namespace BioRescue.Jeux
             int i;
             int iRDMMot = 0;
 
-            // The gap can never be the last letter of the word, because the range excludes Length
-            // - 1.
+            // Any letter of the word can be the gap, the last one included.
             ijocker = rdm.Next(this.ActMot.Length - 1);
             this.cjocker = this.ActMot[this.ijocker];
 

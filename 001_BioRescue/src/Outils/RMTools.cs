@@ -19,8 +19,8 @@ namespace RMTools
     }
 
     /// <summary>
-    /// Générateur de nombres aléatoires des jeux : les tirages sont ceux de System.Random
-    /// (borne supérieure exclue).
+    /// Générateur de nombres aléatoires des jeux : les tirages de Next incluent la borne
+    /// supérieure.
     /// </summary>
     public class RandomPlus : Random
     {
@@ -29,5 +29,9 @@ namespace RMTools
         /// Le second argument, passé par certains jeux, ne change pas les tirages.
         /// </summary>
         public RandomPlus(int _iSeed, bool _bOptimise) : base(_iSeed) { }
+        /// <summary> Entier de 0 à _iMax, bornes comprises </summary>
+        public override int Next(int _iMax) { return base.Next(_iMax + 1); }
+        /// <summary> Entier de _iMin à _iMax, bornes comprises </summary>
+        public override int Next(int _iMin, int _iMax) { return base.Next(_iMin, _iMax + 1); }
     }
 }
