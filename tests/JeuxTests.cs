@@ -183,25 +183,22 @@ namespace BioRescue.Tests
         public void Dedale_EveryMazeJoinsAllItsCellsToTheStart_AndItsExitsTakeEveryPlaceOfTheBorder()
         {
             // 300 mazes of 4 x 4 built by the game during its calibration: their walls and exits.
-            var labyrinthes = new System.Collections.Generic.List<bool[,,]>();
+            // Each draw builds a new grid of cells, so the grids of earlier draws stay as they were.
+            var labyrinthes = new System.Collections.Generic.List<Array>();
             var sorties = new System.Collections.Generic.HashSet<string>();
             JouerDedale("DimentionX=\"4\" DimentionY=\"4\"", 1, dedale =>
             {
                 for (int tirage = 0; tirage < 300; tirage++)
                 {
                     typeof(DedaleGenerique).GetMethod("InitLabyrinthe", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dedale, null);
-                    Array cellules = (Array)Champ(dedale, "labyrinthe");
-                    bool[,,] murs = new bool[4, 4, 2];
-                    for (int x = 0; x < 4; x++)
-                        for (int y = 0; y < 4; y++) { murs[x, y, 0] = Mur(cellules.GetValue(x, y), "Droite"); murs[x, y, 1] = Mur(cellules.GetValue(x, y), "Bas"); }
-                    labyrinthes.Add(murs);
+                    labyrinthes.Add((Array)Champ(dedale, "labyrinthe"));
                     float xs = (float)Champ(dedale, "fXcelSortie"), ys = (float)Champ(dedale, "fYcelSortie");
                     sorties.Add(xs == 0 ? "gauche " + ys : xs == 20 ? "droite " + ys : ys == 0 ? "haut " + xs : "bas " + xs);
                 }
             }, "0 20 20");
 
             Assert.Equal(300, labyrinthes.Count);
-            foreach (bool[,,] murs in labyrinthes)
+            foreach (Array cellules in labyrinthes)
             {
                 // The cells reached from the start (2, 2) through the open walls.
                 var atteintes = new System.Collections.Generic.HashSet<Tuple<int, int>> { Tuple.Create(2, 2) };
@@ -211,17 +208,17 @@ namespace BioRescue.Tests
                     Tuple<int, int> c = aVoir.Pop();
                     int x = c.Item1, y = c.Item2;
                     var voisines = new System.Collections.Generic.List<Tuple<int, int>>();
-                    if (x < 3 && !murs[x, y, 0]) voisines.Add(Tuple.Create(x + 1, y));
-                    if (y < 3 && !murs[x, y, 1]) voisines.Add(Tuple.Create(x, y + 1));
-                    if (x > 0 && !murs[x - 1, y, 0]) voisines.Add(Tuple.Create(x - 1, y));
-                    if (y > 0 && !murs[x, y - 1, 1]) voisines.Add(Tuple.Create(x, y - 1));
+                    if (x < 3 && !Mur(cellules.GetValue(x, y), "Droite")) voisines.Add(Tuple.Create(x + 1, y));
+                    if (y < 3 && !Mur(cellules.GetValue(x, y), "Bas")) voisines.Add(Tuple.Create(x, y + 1));
+                    if (x > 0 && !Mur(cellules.GetValue(x - 1, y), "Droite")) voisines.Add(Tuple.Create(x - 1, y));
+                    if (y > 0 && !Mur(cellules.GetValue(x, y - 1), "Bas")) voisines.Add(Tuple.Create(x, y - 1));
                     foreach (var v in voisines) if (atteintes.Add(v)) aVoir.Push(v);
                 }
                 Assert.Equal(16, atteintes.Count);
             }
             // Four sides of four cells each: every place of the border holds an exit in some maze.
             Assert.Equal(16, sorties.Count);
-            Assert.True(labyrinthes.Select(m => string.Concat(m.Cast<bool>().Select(b => b ? 1 : 0))).Distinct().Count() > 100);
+            Assert.True(labyrinthes.Select(m => string.Concat(m.Cast<object>().Select(c => (Mur(c, "Droite") ? "1" : "0") + (Mur(c, "Bas") ? "1" : "0")))).Distinct().Count() > 100);
         }
 
         [Fact]

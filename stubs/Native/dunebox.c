@@ -1,10 +1,11 @@
 /* Stand-in for the Dune plate's box. It opens a pseudo-terminal, prints the path of its serial
    end, and answers the Dune protocol: "Read n\r\n" gives the 20-byte reply
    "Read n\r\nn=HHHHHH\r\n> " with the reading of sensor n (1: (20, 0), 2: (40, H), 3: (0, H),
-   in cm, H = 40 sin(pi/3): the corners of a triangle of side 40) for the centre and load of the PLATE_SCRIPT (plate_script.h), so that the weighted mean
-   of the sensor positions is the centre; "Frequency", "Pga" and "Sysocal" are accepted without
-   reply. The plate starts at the first command; a frame of three readings takes about 20 ms.
-   Runs until killed, or until the program that started it ends. */
+   in cm, H = 40 sin(pi/3): the corners of a triangle of side 40) for the centre and load of the
+   PLATE_SCRIPT (plate_script.h), so that the weighted mean of the sensor positions is the centre;
+   "Frequency", "Pga" and "Sysocal" are accepted without reply. The plate starts at the first
+   command; a frame of three readings takes about 20 ms. Runs until killed, or until the program
+   that started it ends. */
 #define _XOPEN_SOURCE 600
 #define _DEFAULT_SOURCE
 #include <fcntl.h>
