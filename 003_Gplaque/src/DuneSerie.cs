@@ -195,9 +195,11 @@ internal sealed class DuneSerie : Plateforme {
             for( int n=10; n<16; ++n )
                 hexStr              += rxValeur[n];
  
-            // int.Parse throws FormatException if those six characters are not hex digits; nothing
-            // in this method catches it.
-            return int.Parse(hexStr, NumberStyles.AllowHexSpecifier);
+            // Characters that are not hex digits, such as line noise, make the reading fail like a
+            // bad reply.
+            int iValeur;
+            if( int.TryParse(hexStr, NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out iValeur) )
+                return iValeur;
         }
         return -1;
     }//fin VoieRead

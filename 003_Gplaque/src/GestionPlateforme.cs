@@ -17,8 +17,8 @@ namespace Gplaque
     public class GestionPlateforme
     {
         #region variable de GestionPlateforme
-        bool bThreadOn = false;
-        ThreadEtat threadCourrantEtat = ThreadEtat.Inactif;
+        volatile bool bThreadOn = false;
+        volatile ThreadEtat threadCourrantEtat = ThreadEtat.Inactif;
 
         private const int DELAY_MIN_INTER_ACQUISITION = 16;    // 1000/60 C'est environ le temps mini nécessaire pour capturer une trame
         private const float ETAT_STABLE = 0.6f;
@@ -220,7 +220,11 @@ namespace Gplaque
                         fPasCapteur = plActive.PasCapteur(rectImg.Height);
                         plActive.bitmap = value;
                     }
+                    if (graphImage != null)
+                        graphImage.Dispose();
                     graphImage = Graphics.FromImage(value);
+                    if (graphChenille != null)
+                        graphChenille.Dispose();
                     if (bmpChenille != null)
                         bmpChenille.Dispose();
                     bmpChenille = new Bitmap(rectImg.Width, rectImg.Height);
@@ -1968,8 +1972,10 @@ namespace Gplaque
                 return new PointF(-1, -1);
             pt = new PointF();
             i = 0;
-            while (sequenceInfo[i].Temps < _iDureeDepartMMS)
+            while (i < sequenceInfo.TrameCount && sequenceInfo[i].Temps < _iDureeDepartMMS)
                 i++;
+            if (i == sequenceInfo.TrameCount)
+                return new PointF(-1, -1);
             pt = sequenceInfo[i].Centre;
             for (int j = i + 1; j < sequenceInfo.TrameCount; j++)
             {
@@ -2159,7 +2165,7 @@ namespace Gplaque
                     fValCourant = sequenceInfo[i].Centre.Y;
                 if (Math.Abs(fValCourant - fValDernier) > ETAT_STABLE)
                 {
-                    plActive.TrameInfo = sequenceInfo[i++];
+                    plActive.TrameInfo = sequenceInfo[++i];
                     break;
                 }
             }
@@ -2290,9 +2296,8 @@ namespace Gplaque
             System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
             try
             {
-                Stream open = File.Open(_sFileName, FileMode.Create);
-                bf.Serialize(open, sequenceInfo);
-                open.Close();
+                using (Stream open = File.Open(_sFileName, FileMode.Create))
+                    bf.Serialize(open, sequenceInfo);
                 return true;
             }
             catch
@@ -2311,10 +2316,12 @@ namespace Gplaque
             try
             {
                 System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
-                FileStream open = File.Open(_sFileName, FileMode.Open);
-                open.Position = 0;
-                SequenceInfo = (SequenceInfo)(bf.Deserialize(open));
-                open.Close();
+                bf.Binder = new SequenceInfoBinder();
+                using (FileStream open = File.Open(_sFileName, FileMode.Open))
+                {
+                    open.Position = 0;
+                    SequenceInfo = (SequenceInfo)(bf.Deserialize(open));
+                }
                 return true;
             }
             catch
@@ -2366,6 +2373,7 @@ namespace Gplaque
             MemoryStream msS = new MemoryStream();
             csComp.CopyTo(msS);
             System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            bf.Binder = new SequenceInfoBinder();
             msS.Position = 0; ;
             SequenceInfo seq = (SequenceInfo)(bf.Deserialize(msS));
             msS.Close();
@@ -2664,7 +2672,8 @@ namespace Gplaque
                 try
                 {
                     xx = (plActive.xEmpreinteMin + plActive.xEmpreinteMax + 1) / 2f * fPasCapteur;
-                    _graph.DrawLine(new Pen(Color.LightGray, 1), xx, 5, xx, rectImg.Height - 5);
+                    using (Pen pen = new Pen(Color.LightGray, 1))
+                        _graph.DrawLine(pen, xx, 5, xx, rectImg.Height - 5);
                 }
                 catch
                 {
@@ -2677,7 +2686,8 @@ namespace Gplaque
                 try
                 {
                     xx = (plActive.TalonDroit.Y - fPointure + 1) * fPasCapteur;
-                    _graph.DrawLine(new Pen(Color.LightGray, 1), 5, xx, rectImg.Width - 5, xx);
+                    using (Pen pen = new Pen(Color.LightGray, 1))
+                        _graph.DrawLine(pen, 5, xx, rectImg.Width - 5, xx);
                 }
                 catch
                 {
@@ -3261,7 +3271,7 @@ namespace Gplaque
             }
             x = 0;
             y = 0;
-            for (i = 1; i < sequenceInfo.TrameCount; i++)
+            for (i = 0; i < sequenceInfo.TrameCount; i++)
             {
                 x += sequenceInfo[i].Centre.X;
                 y += sequenceInfo[i].Centre.Y;
@@ -3385,12 +3395,12 @@ namespace Gplaque
             if ((plActive == null) || (sequenceInfo.TrameCount == 0))
                 return null;
             bmp = new Bitmap(_iSize, _iSize);
-            graph = Graphics.FromImage(bmp);
-
-
-            graph.Clear(plActive.BackgroundColor);
-            if (PeloteAfficheZoom(graph, new Rectangle(0, 0, _iSize, _iSize), penChenille, PasCapteur(_iSize), _fZoom))
-                return bmp;
+            using (graph = Graphics.FromImage(bmp))
+            {
+                graph.Clear(plActive.BackgroundColor);
+                if (PeloteAfficheZoom(graph, new Rectangle(0, 0, _iSize, _iSize), penChenille, PasCapteur(_iSize), _fZoom))
+                    return bmp;
+            }
             return null;
         }
         /// <summary>

@@ -111,6 +111,21 @@ namespace Gplaque
         #endregion
     }
     /// <summary>
+    /// Ne laisse lire d'une séquence sauvegardée que les types qu'une séquence contient
+    /// </summary>
+    internal sealed class SequenceInfoBinder : SerializationBinder
+    {
+        private static readonly Type[] types = { typeof(SequenceInfo), typeof(List<TrameInfo>), typeof(TrameInfo), typeof(TrameInfo[]), typeof(PointF), typeof(Plaque) };
+
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            Type type = Type.GetType(typeName + ", " + assemblyName);
+            if (Array.IndexOf(types, type) < 0)
+                throw new SerializationException(typeName);
+            return type;
+        }
+    }
+    /// <summary>
     /// Informations sur la séquence enregistrée
     /// </summary>
     [Serializable]
@@ -239,10 +254,12 @@ namespace Gplaque
             }
             // sinon on recherche à partir de la trame precedente 
             i--;
+            // Pas de trame si la fenêtre finit avant la première trame retenue
+            if (this[i].Temps > _iFinmms) return null;
             do
             {
-                // The first frame is added before the end time is checked. The result shares the
-                // same TrameInfo objects as this sequence; they are not copied.
+                // The result shares the same TrameInfo objects as this sequence; they are not
+                // copied.
                 sIN.Add(this[i]);
                 i++;
             } while (i < TrameCount && this[i].Temps <= _iFinmms);
