@@ -64,9 +64,11 @@ namespace BioRescue.Tests
             RMScene scene = new RMScene(w.Device);
             scene.Load(w.Scene("<light name=\"lum\" type=\"1\" x=\"1\" y=\"2\" z=\"3\" outworld=\"True\"/>"
                 + "<object name=\"a\" filename=\"cube.x\" x=\"1.5\" y=\"2\" z=\"3\" ry=\"0.5\" hx=\"2\" noCollision=\"True\" outworld=\"True\"><anim x=\"1\" y=\"0\" z=\"0\"/></object>"
-                + "<object name=\"b\" filename=\"cube.x\" animation=\"True\"/>"));
+                + "<object name=\"b\" filename=\"cube.x\" animation=\"True\"><trame file=\"cube.x\"/></object>"));
             string saved = Path.Combine(w.Dir, "saved.xml");
             scene.Save(saved);
+            // The animated object keeps its flag and its second trame in the saved file.
+            Assert.Single(new System.Xml.XmlDocument { InnerXml = File.ReadAllText(saved) }.SelectNodes("/rm3d/object[@name='b' and @animation='True']/trame"));
             RMScene again = new RMScene(w.Device);
             again.Load(saved);
 
@@ -86,9 +88,39 @@ namespace BioRescue.Tests
                 Assert.Equal(new Vector3(1, 2, 3), l.Light.Position);
                 Assert.True(l.OutWorld);
                 Assert.False(s.Camera.UseTarget);
+                Assert.IsType<RMAnime>(s.GetObject("b"));
             }
-            Assert.IsType<RMAnime>(scene.GetObject("b"));
+            // The animation runs from the moment it is turned on.
+            RMAnime b = (RMAnime)scene.GetObject("b");
+            b.AutoAnimation = true;
             Assert.True(scene.Render());
+            Assert.InRange(b.TempEcoule, 0, 1);
+
+            // A scene without background colour nor camera attributes is saved with them.
+            string bare = Path.Combine(w.Dir, "bare.xml");
+            File.WriteAllText(bare, "<rm3d><camera/><scene/></rm3d>");
+            RMScene plain = new RMScene(w.Device);
+            plain.Load(bare);
+            plain.Camera.Position.X = 2;
+            plain.Save(bare);
+            again = new RMScene(w.Device);
+            again.Load(bare);
+            Assert.Equal(2, again.Camera.Position.X);
+        }
+
+        [Fact]
+        public void Clean_ReleasesEveryDeviceOfTheControl_AndTheNextInitStartsAfresh()
+        {
+            RM3DCore.Clean();
+            RM3DCore.InitRM3DCore(w.Form, RM3DEngine.Device.D3D | RM3DEngine.Device.D3DStereo);
+            var devices = RM3DCore.D3DDevices.ToArray();
+            Assert.Equal(2, devices.Length);
+            RM3DCore.Clean();
+            Assert.All(devices, d => Assert.True(d.Disposed));
+            Assert.Equal(0, RM3DCore.InitRM3DCore(w.Form, RM3DEngine.Device.D3D));
+            Assert.Single(RM3DCore.Windowed);
+            // A 3D sound that never loaded a file is disposed all the same.
+            new RMSound3D("vide").Dispose();
         }
 
         [Fact]

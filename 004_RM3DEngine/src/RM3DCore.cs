@@ -225,8 +225,8 @@ namespace RM3DEngine
                     CreateFlags.SoftwareVertexProcessing, presentParam);
             }
 
-            // Lost-device checks: running out of video memory only shows a message, and that
-            // device is never added to d3DDevices, so the indices shift against renderControls.
+            // Lost-device checks: running out of video memory only shows a message, and the
+            // device is still added so that d3DDevices stays in step with renderControls.
             // Any other failure creates a software device, which is added in place of this one.
             try
             {
@@ -236,9 +236,11 @@ namespace RM3DEngine
             catch (OutOfVideoMemoryException e)
             {
                 MessageBox.Show("OutOfVideoMemoryException\n" + e.Message);
+                d3DDevices.Add(device);
             }
             catch
             {
+                device.Dispose();
                 device = new Microsoft.DirectX.Direct3D.Device(deviceID, DeviceType.Hardware, _controlRender,
                     CreateFlags.SoftwareVertexProcessing, presentParam);
                 d3DDevices.Add(device);
@@ -253,7 +255,12 @@ namespace RM3DEngine
             try
             {
                 // Fixed 1024x1024 target using the back buffer and depth formats. A failure is
-                // only logged, which leaves these fields null or holding earlier objects.
+                // only logged, which leaves these fields null or holding earlier objects. The pair
+                // of an earlier init is released first.
+                if (renderToSurface != null && !renderToSurface.Disposed)
+                    renderToSurface.Dispose();
+                if (renderTexture != null && !renderTexture.Disposed)
+                    renderTexture.Dispose();
                 renderToSurface = new RenderToSurface(device, 1024, 1024, presentParam.BackBufferFormat, true, presentParam.AutoDepthStencilFormat);
                 renderTexture = new Texture(device, 1024, 1024, 1, Usage.RenderTarget, presentParam.BackBufferFormat, Pool.Default);
             }
@@ -433,10 +440,10 @@ namespace RM3DEngine
         public static String TestDevice(Control _ctrlRender)
         {
             String result = String.Empty;
-            InitRM3DCore(_ctrlRender, Device.D3D);
 
             try
             {
+                InitRM3DCore(_ctrlRender, Device.D3D);
                 D3DDeviceInit(_ctrlRender, false, false);
                 result = RM3DRes.MSG_DeviceDisplayOK;
                 result += "\r\n  DeviceType: " + d3DDevices[GetRenderControlD3DdeviceID(_ctrlRender)].CreationParameters.DeviceType;
@@ -471,7 +478,7 @@ namespace RM3DEngine
             }
             catch
             {
-                result += "\r\n" + RM3DRes.MSG_DeviceSoundNOK;
+                result += "\r\n" + RM3DRes.MSG_DeviceKeyboardNOK;
             }
 
 
@@ -491,9 +498,10 @@ namespace RM3DEngine
         }
         
         /// <summary>
-        /// Disposes the render texture and surface first, since both belong to a D3D device. The
-        /// devices are released afterwards. After that it waits, pumping messages, until each
-        /// disposal finishes, then resets every list and the counter so init can start again.
+        /// Disposes the render texture and surface first, since both belong to a D3D device. Every
+        /// device is released afterwards, one control may hold several. After that it waits,
+        /// pumping messages, until each disposal finishes, then resets every list and the counter
+        /// so init can start again.
         /// </summary>
         public static void Clean()
         {
@@ -504,11 +512,11 @@ namespace RM3DEngine
             if (renderToSurface != null && !renderToSurface.Disposed)
                 renderToSurface.Dispose();
 
-            foreach (Control renderControl in renderControls)
+            foreach (Microsoft.DirectX.Direct3D.Device d3DDevice in d3DDevices)
             {
-                if (d3DDevices[GetRenderControlD3DdeviceID(renderControl)] != null && !d3DDevices[GetRenderControlD3DdeviceID(renderControl)].Disposed)
+                if (d3DDevice != null && !d3DDevice.Disposed)
                 {
-                    d3DDevices[GetRenderControlD3DdeviceID(renderControl)].Dispose();
+                    d3DDevice.Dispose();
                 }
             }
 
@@ -533,16 +541,14 @@ namespace RM3DEngine
             }
             
             // DoEvents keeps the message loop running while the wait is in progress.
-            foreach (Control renderControl in renderControls)
+            foreach (Microsoft.DirectX.Direct3D.Device d3DDevice in d3DDevices)
             {
-                if (d3DDevices[GetRenderControlD3DdeviceID(renderControl)] != null)
+                if (d3DDevice != null)
                 {
-                    while (!d3DDevices[GetRenderControlD3DdeviceID(renderControl)].Disposed)
+                    while (!d3DDevice.Disposed)
                     {
                         System.Windows.Forms.Application.DoEvents();
                     }
-                    
-                    d3DDevices[renderControls.IndexOf(renderControl)] = null;
                 }
             }
 
@@ -558,6 +564,7 @@ namespace RM3DEngine
 
             renderControls.Clear();
             d3DDevices.Clear();
+            presentsParams.Clear();
 
             iCurrentD3DDevice = -1; 
         }

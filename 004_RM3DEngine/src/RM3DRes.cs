@@ -11,5 +11,6 @@ namespace RM3DEngine
         internal static string MSG_DeviceSoundOK { get { return "Son DirectSound : OK"; } }
         internal static string MSG_DeviceSoundNOK { get { return "Son DirectSound : échec"; } }
         internal static string MSG_DeviceKeyboardOK { get { return "Clavier DirectInput : OK"; } }
+        internal static string MSG_DeviceKeyboardNOK { get { return "Clavier DirectInput : échec"; } }
     }
 }

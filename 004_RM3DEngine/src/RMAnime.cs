@@ -131,7 +131,8 @@ namespace RM3DEngine {
 		// retourne si l'animation est automatique ou pas
 		public bool AutoAnimation {
 			get{ return bAutoAnim;}
-			set{bAutoAnim = value;}
+			// The animation starts from now when it is turned on.
+			set{ if (value && !bAutoAnim) iTemps = Environment.TickCount; bAutoAnim = value;}
 		}
 		// retourne la vitesse des animations en fonction du temps réel. (1 normal)
 		public float VitesseAnimation {
@@ -229,8 +230,8 @@ namespace RM3DEngine {
 		public override void Rendu(){
 			if (bAutoAnim){
 				// TickCount is in milliseconds, hence the 0.001 to get seconds. For example, 40 ms
-				// at speed 2 advances the animation 0.08 s. iTemps starts at 0, so the first
-				// advance covers the whole time since system start.
+				// at speed 2 advances the animation 0.08 s since the last frame, or since
+				// AutoAnimation was turned on.
 				AvancerAnimation((float)((Environment.TickCount - iTemps) *0.001 * fVitesseAnimation));
 				iTemps = Environment.TickCount;
 			}

@@ -12,6 +12,8 @@ namespace RM3DEngine
 		/// </summary>
 		private Listener3D listener3D;
 		private Listener3DSettings listener3DSetting;
+		/// <summary> Primary buffer the listener is built on </summary>
+		private Microsoft.DirectX.DirectSound.Buffer bTemp = null;
 		/// <summary>
 		/// Direct Sound 3 Listenner for listen 3D sounds
 		/// </summary>
@@ -72,7 +74,6 @@ namespace RM3DEngine
 			wfFormat.AverageBytesPerSecond = wfFormat.SamplesPerSecond * wfFormat.BlockAlign;
 
 			listener3DSetting= new Listener3DSettings();
-			Microsoft.DirectX.DirectSound.Buffer bTemp = null;
 			bTemp = new Microsoft.DirectX.DirectSound.Buffer(dscBuffer, RM3DCore.SoundDevice);
 			bTemp.Format = wfFormat;
 			listener3D = new Listener3D(bTemp);
@@ -131,6 +132,8 @@ namespace RM3DEngine
 			// Throws if listener3D is null; the constructor always sets it unless it failed.
 			if (!listener3D.Disposed)
 				listener3D.Dispose();
+			if (bTemp != null)
+				bTemp.Dispose();
 		}
 	}
 }

@@ -24,7 +24,7 @@ namespace RM3DEngine
 
         /// <summary> Objects made by Clone share the meshes and textures of their original. </summary>
         bool bShared = false;
-        class Trame { public Mesh mesh; public Material[] materials; public Texture[] textures; }
+        class Trame { public string file; public Mesh mesh; public Material[] materials; public Texture[] textures; }
         List<Trame> trames = new List<Trame>();
         List<Vector3> wayPoints = new List<Vector3>();
         int iTempsDepart = Environment.TickCount;
@@ -42,6 +42,8 @@ namespace RM3DEngine
 
         public string Name { get { return sName; } set { sName = value; } }
         public string FileName { get { return sFileName; } }
+        /// <summary> Files of the trames in the order they were loaded, FileName first </summary>
+        internal List<string> TrameFiles { get { return trames.ConvertAll(t => t.file); } }
         public string TextureFile { get { return sTextureFile; } }
         public List<Vector3> WayPoints { get { return wayPoints; } }
         /// <summary> Milliseconds per animation step (trames and way points) </summary>
@@ -86,6 +88,7 @@ namespace RM3DEngine
             Microsoft.DirectX.Direct3D.Device device = RM3DCore.D3DDevices[iD3DDeviceID];
             ExtendedMaterial[] extMaterials;
             Trame trame = new Trame();
+            trame.file = file;
             trame.mesh = Mesh.FromFile(file, MeshFlags.Managed, device, out extMaterials);
             trame.materials = new Material[extMaterials.Length];
             trame.textures = new Texture[extMaterials.Length];

@@ -535,17 +535,17 @@ namespace RM3DEngine
 
             // Colors are stored by their known-color name. A color that has no known name comes
             // back from Load as an unknown color, not as the same value.
-            node.Attributes["backgroundColor"].Value = BackColor.ToKnownColor().ToString();
+            GetCreatedAttribute(node, "backgroundColor").Value = BackColor.ToKnownColor().ToString();
 
-            camnode.Attributes["x"].Value = Camera.Position.X.ToString(ciNumberFormat);
-            camnode.Attributes["y"].Value = Camera.Position.Y.ToString(ciNumberFormat);
-            camnode.Attributes["z"].Value = Camera.Position.Z.ToString(ciNumberFormat);
+            GetCreatedAttribute(camnode, "x").Value = Camera.Position.X.ToString(ciNumberFormat);
+            GetCreatedAttribute(camnode, "y").Value = Camera.Position.Y.ToString(ciNumberFormat);
+            GetCreatedAttribute(camnode, "z").Value = Camera.Position.Z.ToString(ciNumberFormat);
 
-            camnode.Attributes["rx"].Value = Camera.Rotation.X.ToString(ciNumberFormat);
-            camnode.Attributes["ry"].Value = Camera.Rotation.Y.ToString(ciNumberFormat);
-            camnode.Attributes["rz"].Value = Camera.Rotation.Z.ToString(ciNumberFormat);
+            GetCreatedAttribute(camnode, "rx").Value = Camera.Rotation.X.ToString(ciNumberFormat);
+            GetCreatedAttribute(camnode, "ry").Value = Camera.Rotation.Y.ToString(ciNumberFormat);
+            GetCreatedAttribute(camnode, "rz").Value = Camera.Rotation.Z.ToString(ciNumberFormat);
 
-            camnode.Attributes["controlMode"].Value = (Camera.UseTarget) ? "target" : "free";
+            GetCreatedAttribute(camnode, "controlMode").Value = (Camera.UseTarget) ? "target" : "free";
 
             XmlNode scenenode = xmlDoc.SelectSingleNode("/rm3d/scene");
             GetCreatedAttribute(scenenode, "fog").Value = fog.ToString();
@@ -656,6 +656,10 @@ namespace RM3DEngine
                 attName.Value = ((int)obj.FillMode).ToString(ciNumberFormat);
                 objNode.Attributes.Append(attName);
 
+                attName = xmlDoc.CreateAttribute("animation");
+                attName.Value = (obj is RMAnime).ToString();
+                objNode.Attributes.Append(attName);
+
                 node.AppendChild(objNode);
                 // Waypoints are written as child "anim" elements, which Load reads back into
                 // WayPoints in the same order.
@@ -676,6 +680,19 @@ namespace RM3DEngine
                     waynode.Attributes.Append(attWay);
 
                     objNode.AppendChild(waynode);
+                }
+                // The trames after the first are written as child "trame" elements, which Load
+                // reads back after the object's own file.
+                List<string> trameFiles = obj.TrameFiles;
+                for (int t = 1; t < trameFiles.Count; t++)
+                {
+                    XmlNode tramenode = xmlDoc.CreateElement("trame");
+
+                    XmlAttribute attFile = xmlDoc.CreateAttribute("file");
+                    attFile.Value = trameFiles[t];
+                    tramenode.Attributes.Append(attFile);
+
+                    objNode.AppendChild(tramenode);
                 }
             }
 

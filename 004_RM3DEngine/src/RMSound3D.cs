@@ -6,8 +6,9 @@ using Microsoft.DirectX.DirectSound;
 namespace RM3DEngine {
 
 	/// <summary>
-	/// Wraps one DirectSound secondary buffer and its 3D companion buffer; a failed load leaves the
-	/// previous buffers in place, so members must be called only after a successful load.
+	/// Wraps one DirectSound secondary buffer and its 3D companion buffer; a file that cannot be
+	/// read leaves the previous buffers in place, so members must be called only after a
+	/// successful load.
 	/// </summary>
 	public class RMSound3D : IDisposable	{		
 		private string sName;
@@ -90,7 +91,14 @@ namespace RM3DEngine {
 			//  Create the new SecondaryBuffer using the file name,
 			//  Buffer description, and our current sound device
 			try {
-				secondaryBuffer = new SecondaryBuffer(_sFileName, soundBufferDescription, RM3DCore.SoundDevice);
+				SecondaryBuffer nouveau = new SecondaryBuffer(_sFileName, soundBufferDescription, RM3DCore.SoundDevice);
+				// The new buffer replaces the previous pair, which is released.
+				if ( null != secondaryBuffer )
+					secondaryBuffer.Dispose();
+				if ( null != buffer3D )
+					buffer3D.Dispose();
+				buffer3D = null;
+				secondaryBuffer = nouveau;
 
 				//  Current version of DirectX does not support all 3D buffer flags.
 				//  NotVirtualized means that the algorithm is not supported under
@@ -173,7 +181,7 @@ namespace RM3DEngine {
 			// Stoppe le son
 			if ( null != buffer3D ){
 				// The guard checks buffer3D but then uses secondaryBuffer; both are set together
-				// on a successful load.
+				// on a successful load, and a failed reload clears buffer3D.
 				secondaryBuffer.Stop();
 				secondaryBuffer.SetCurrentPosition( 0 );
 			}
@@ -239,10 +247,10 @@ namespace RM3DEngine {
 		/// IDisposable implementation
 		public void Dispose(){
 			// Test if the sound buffer isn't disposed
-			if ( !secondaryBuffer.Disposed )
+			if ( null != secondaryBuffer && !secondaryBuffer.Disposed )
 				secondaryBuffer.Dispose();
 			// Test if the 3D buffer isn't disposed
-			if ( !buffer3D.Disposed )
+			if ( null != buffer3D && !buffer3D.Disposed )
 				buffer3D.Dispose();
 		}
 	}
