@@ -1,5 +1,8 @@
 using System;
 using System.Diagnostics;
+using System.Drawing;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -49,10 +52,41 @@ namespace BioRescue.Tests
             }
         }
 
+        /// <summary> Plays an exercise built on the game window, while a timer looks at it every 10 ms with the milliseconds played. </summary>
+        static int JouerAvec<T>(Func<CJeux, T> exercice, Action<CJeux, T, long> pendant, DescripteurDeJeu d) where T : IExercice
+        {
+            using (CJeux jeux = new CJeux())
+            using (Timer regard = new Timer { Interval = 10 })
+            {
+                T jeu = exercice(jeux);
+                Stopwatch watch = Stopwatch.StartNew();
+                regard.Tick += delegate { pendant(jeux, jeu, watch.ElapsedMilliseconds); };
+                jeux.Show();
+                regard.Start();
+                int score = jeu.Jouer(d);
+                regard.Stop();
+                jeu.Dispose();
+                return score;
+            }
+        }
+
+        /// <summary> A key pressed or released on the game window, as the person would. </summary>
+        static void Touche(Control fenetre, Keys touche, bool enfoncee)
+        {
+            typeof(Control).GetMethod(enfoncee ? "OnKeyDown" : "OnKeyUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(fenetre, new object[] { new KeyEventArgs(touche) });
+        }
+
         static object Champ(object o, string nom)
         {
-            return typeof(DedaleGenerique).GetField(nom, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+            for (Type t = o.GetType(); ; t = t.BaseType)
+            {
+                FieldInfo champ = t.GetField(nom, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
+                if (champ != null) return champ.GetValue(o);
+            }
         }
+
+        static string UserDirectory { get { return Bio.Environnement.BioEnvironnement.UserDirectory; } }
+        static string D3DDirectory { get { return BioRescue.Environnement.BioRescueEnvironnement.D3DDirectory; } }
 
         static bool Mur(object cellule, string cote)
         {
@@ -68,6 +102,21 @@ namespace BioRescue.Tests
             // position, 2 cm of lean: each is held in turn, so the one drawn is held whichever it is.
             Assert.InRange(Jouer(exercice, 20, GameLevel.Moyen, "0 20 20", "5500 18.586 18.586", "11500 20 18", "17500 21.414 18.586", "23500 20 20"), 1, 3);
             Assert.Equal(0, Jouer(exercice, 8, GameLevel.Facile, "0 20 20"));
+        }
+
+        [Fact]
+        public void Bubble_TheUpArrowMovesTheFishUp()
+        {
+            // The patient stands still; the Up arrow is held from 7 s to 8 s.
+            float depart = float.NaN, fin = float.NaN;
+            JouerAvec(j => new Bubble3Dhaut(j, Path.Combine(UserDirectory, "PBulle3D.xml"), D3DDirectory), (fenetre, bulle, ms) =>
+            {
+                float y = ((PointF)Champ(bulle, "PFPoisson")).Y;
+                if (ms < 7000) depart = y;
+                else if (ms < 8000) { Touche(fenetre, Keys.Up, true); fin = y; }
+                else Touche(fenetre, Keys.Up, false);
+            }, Descripteur(6, GameLevel.Moyen, "0 20 20"));
+            Assert.True(fin > depart + 1, depart + " -> " + fin);
         }
 
         [Fact]
@@ -110,8 +159,10 @@ namespace BioRescue.Tests
             // carried along the word; a wrong letter is put back, the right one scores.
             double[][] letters = { new[] { -3.5, 0 }, new[] { -2.47, 1.75 }, new[] { 0, 2.5 }, new[] { 2.47, 1.75 },
                                    new[] { 3.5, 0 }, new[] { 2.47, -1.75 }, new[] { 0, -2.5 }, new[] { -2.47, -1.75 } };
+            // The plate starts before the scene loads: the first place is reached at 12 s, well
+            // after the calibration and the entry animation, even on a slow load.
             var script = new System.Collections.Generic.List<string> { "0 20 20" };
-            int t = 10000;
+            int t = 12000;
             Func<double, double, string> at = (x, y) => (20 + x / 1.75).ToString("F3", System.Globalization.CultureInfo.InvariantCulture)
                 + " " + (20 - y / 1.25).ToString("F3", System.Globalization.CultureInfo.InvariantCulture);
             foreach (double[] l in letters)
@@ -123,6 +174,16 @@ namespace BioRescue.Tests
             script.Add(t + " 20 20");
             Assert.InRange(Jouer(9, 70, GameLevel.Facile, script.ToArray()), 1, 3);
             Assert.Equal(0, Jouer(9, 4, GameLevel.Facile, "0 20 20"));
+
+            // A decimal setting is read the same where the culture writes decimals with a comma.
+            string parametres = Plates.Script("<Game><Level ID=\"Facile\" Env=\"1.5\"/></Game>");
+            CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new CultureInfo("fr-FR");
+            try
+            {
+                Assert.Equal(0, JouerAvec(j => new Lettres(j, parametres, D3DDirectory), (f, l, ms) => { }, Descripteur(4, GameLevel.Facile, "0 20 20")));
+            }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
         }
 
         [Fact]
@@ -180,6 +241,26 @@ namespace BioRescue.Tests
         }
 
         [Fact]
+        public void Dedale_AQuickLeanStopsAtTheFirstWallOnTheWay()
+        {
+            // Direct positioning over a row of five cells, all closed but the side between the
+            // start (cell 2) and cell 3; cell 4 holds the exit. The patient leans at once from the
+            // middle onto cell 4, then through its right side: the wall after cell 3 stops him.
+            string file = Plates.Script("<Game><Level ID=\"Facile\" DimentionX=\"5\" DimentionY=\"1\"/></Game>");
+            Assert.Equal(0, JouerAvec(j => new DedaleSimpleMain(j, file, D3DDirectory), (fenetre, dedale, ms) =>
+            {
+                if (ms < 1000 || ms > 1200) return;
+                Array cellules = (Array)Champ(dedale, "labyrinthe");
+                foreach (object c in cellules)
+                    foreach (string cote in new[] { "Droite", "Bas" })
+                        c.GetType().GetProperty(cote).SetValue(c, true, null);
+                object depart = cellules.GetValue(2, 0), sortie = cellules.GetValue(4, 0);
+                depart.GetType().GetProperty("Droite").SetValue(depart, false, null);
+                sortie.GetType().GetProperty("Sortie").SetValue(sortie, true, null);
+            }, Descripteur(8, GameLevel.Facile, "0 20 20", "7000 30 20", "9000 36 20")));
+        }
+
+        [Fact]
         public void Dedale_EveryMazeJoinsAllItsCellsToTheStart_AndItsExitsTakeEveryPlaceOfTheBorder()
         {
             // 300 mazes of 4 x 4 built by the game during its calibration: their walls and exits.
@@ -222,10 +303,17 @@ namespace BioRescue.Tests
         }
 
         [Fact]
-        public void Ski_GatesWiderThanTheSlopeArePassedGoingStraight()
+        public void Ski_GatesWiderThanTheSlopeArePassedGoingStraight_AndEachFlagLeansWithTheSlopeUnderIt()
         {
             // Facile: gates 40 wide, 30 apart; at the lowest speed the first one is passed at 6 s.
-            Assert.Equal(1, Jouer(25, 8, GameLevel.Facile, "0 20 20"));
+            float penteMax = 0;
+            Assert.Equal(1, JouerAvec(j => new Ski_descent(j, Path.Combine(UserDirectory, "PSki_descent.xml"), D3DDirectory), (fenetre, ski, ms) =>
+            {
+                foreach (object porte in (Array)Champ(ski, "OBdrapeaux") ?? new object[0])
+                    penteMax = Math.Max(penteMax, Math.Max(Math.Abs((float)Champ(porte, "fRotD")), Math.Abs((float)Champ(porte, "fRotG"))));
+            }, Descripteur(8, GameLevel.Facile, "0 20 20")));
+            // The steepest part of the track drops 1.23 a unit.
+            Assert.InRange(penteMax, 0.01, Math.Atan(1.23));
         }
 
         [Fact]
@@ -250,6 +338,27 @@ namespace BioRescue.Tests
                 jeux.Interlude(30);
             }
             Assert.InRange(watch.ElapsedMilliseconds, 500, 10000);
+
+            // Pause held down for a second pauses once, however many frames pass; Escape ends it.
+            var enPause = new System.Collections.Generic.List<bool>();
+            using (CJeux jeux = new CJeux())
+            using (Timer regard = new Timer { Interval = 10 })
+            using (Interlude pause = new Interlude(jeux, D3DDirectory))
+            {
+                watch.Restart();
+                regard.Tick += delegate
+                {
+                    long ms = watch.ElapsedMilliseconds;
+                    Touche(jeux, Keys.Pause, ms > 1000 && ms < 2000);
+                    if (ms > 1100 && ms < 2000) enPause.Add((bool)Champ(pause, "bStop"));
+                    if (ms > 2500) Touche(jeux, Keys.Escape, true);
+                };
+                jeux.Show();
+                regard.Start();
+                pause.MainLoop(30);
+            }
+            Assert.True(enPause.Count > 10);
+            Assert.DoesNotContain(false, enPause);
         }
     }
 }

@@ -66,6 +66,7 @@ namespace BioRescue.Jeux
 		private bool bStop=false;
 		private bool bBoucle=true;
 		private bool bDrawFPS=false;
+		private bool bF9Enfonce=false;	// F9 tenue au tour précédent
 		private int iScore=0;
 		private struct sObjetSonore
 		{
@@ -780,12 +781,13 @@ namespace BioRescue.Jeux
 			{
 				Quitte();
 			}	
-			// The keyboard state is polled every frame, so holding F9 flips the setting on each
-			// poll while the key is down.
-			if( keyboardState[Key.F9] )		
+			// The keyboard state is polled every frame, so F9 flips the setting only on the poll
+			// where it goes down.
+			if( keyboardState[Key.F9] && !bF9Enfonce )		
 			{
 				bDrawFPS=!bDrawFPS;
 			}	
+			bF9Enfonce=keyboardState[Key.F9];
 			
 		}
 		private void Quitte()

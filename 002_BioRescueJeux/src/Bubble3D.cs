@@ -54,6 +54,8 @@ namespace BioRescue.Jeux
         private bool bBoucle = true;
         private bool bBulleSuivante = false;
         private bool bDrawFPS = false;
+        private bool bF9Enfonce = false;      // touches tenues au tour précédent
+        private bool bPauseEnfonce = false;
         private bool bSimplification = false;
         private int iScore = 0;
         private int fpsi = 0;
@@ -429,8 +431,8 @@ namespace BioRescue.Jeux
             // reports.
             if (KeybMask[1]) vectPoissonInstant.X = Math.Min(vectPoissonInstant.X, -21f);
           if (KeybMask[0]) vectPoissonInstant.X = Math.Max(vectPoissonInstant.X, 21f);
-          if (KeybMask[3]) vectPoissonInstant.Y = Math.Max(vectPoissonInstant.Y, 21f);
-          if (KeybMask[2]) vectPoissonInstant.Y = Math.Min(vectPoissonInstant.Y, -21f);
+          if (KeybMask[2]) vectPoissonInstant.Y = Math.Max(vectPoissonInstant.Y, 21f);
+          if (KeybMask[3]) vectPoissonInstant.Y = Math.Min(vectPoissonInstant.Y, -21f);
             #endregion
             module = (float)Math.Sqrt(vectPoissonInstant.X * vectPoissonInstant.X + vectPoissonInstant.Y * vectPoissonInstant.Y);
             if (module > 0)
@@ -740,10 +742,11 @@ namespace BioRescue.Jeux
             {
                 Quitte();
             }
-            if (keys[Key.F9])
+            if (keys[Key.F9] && !bF9Enfonce)
             {
                 bDrawFPS = !bDrawFPS;
             }
+            bF9Enfonce = keys[Key.F9];
             // The mask is cleared on every poll, so a released arrow key stops forcing movement on
             // the next frame.
             this.KeybMask[0] = false;
@@ -756,10 +759,11 @@ namespace BioRescue.Jeux
             if (keys[Key.Down]) this.KeybMask[3] = true;
 
             // While bStop is set, Affiche returns early, but the main loop and timer keep running.
-            if (keys[Key.Pause])
+            if (keys[Key.Pause] && !bPauseEnfonce)
             {
                 this.bStop = !this.bStop;
             }
+            bPauseEnfonce = keys[Key.Pause];
         }
         #endregion
 

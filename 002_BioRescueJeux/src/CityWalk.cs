@@ -130,6 +130,7 @@ namespace BioRescue.Jeux
         #region anciennes variables
         bool bStop = false;
         bool bDrawFPS = false;
+        bool bF9Enfonce = false;                    // F9 tenue au tour précédent
         #endregion
 
         #endregion
@@ -910,11 +911,12 @@ namespace BioRescue.Jeux
             }
 
             // Utilisation du clavier
-            if (ks[Key.F9])
+            if (ks[Key.F9] && !bF9Enfonce)
             {
-                // F9 toggles the frame-rate display while held, once per polled frame.
+                // F9 toggles the frame-rate display once a press.
                 bDrawFPS = !bDrawFPS;
             }
+            bF9Enfonce = ks[Key.F9];
 
             return ks[Key.Escape];
         }
@@ -931,6 +933,7 @@ namespace BioRescue.Jeux
             if (this.soundColide2 != null) this.soundColide2.Dispose();
             if (this.soundColide1 != null) this.soundColide1.Dispose();
             if (this.soundPark != null) this.soundPark.Dispose();
+            if (this.soundWalk != null) this.soundWalk.Dispose();
 
             scene.Dispose();
             RM3DCore.Clean();

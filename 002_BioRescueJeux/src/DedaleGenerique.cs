@@ -49,6 +49,10 @@ namespace BioRescue.Jeux
         private
             bool bDrawFPS = false;
         /// <summary>
+        /// F9 tenue au tour précédent
+        /// </summary>
+        private bool bF9Enfonce = false;
+        /// <summary>
         /// controle ou s'effectue le rendu
         /// </summary>
         private Control ctrlRender;
@@ -653,6 +657,18 @@ namespace BioRescue.Jeux
             // coordinate gives -1. These indices are clamped below before the grid is read.
             int iX = (int)System.Math.Floor((double)(v3Mouvement.X / 5));
             int iY = (int)System.Math.Floor((double)(v3Mouvement.Z / 5));
+            // A move of more than one cell stops in the middle of the next cell, so that each wall
+            // on the way is checked; the rest of the move is left to the following frames.
+            if (System.Math.Abs(iX - celEnCours.X) > 1)
+            {
+                iX = celEnCours.X + System.Math.Sign(iX - celEnCours.X);
+                v3Mouvement.X = iX * 5 + 2.5f;
+            }
+            if (System.Math.Abs(iY - celEnCours.Y) > 1)
+            {
+                iY = celEnCours.Y + System.Math.Sign(iY - celEnCours.Y);
+                v3Mouvement.Z = iY * 5 + 2.5f;
+            }
 
 
             //Calcul la cellule sur laquelle se trouve l'avatar
@@ -1197,12 +1213,12 @@ namespace BioRescue.Jeux
                     // test bBoucle.
                     bBoucle = false;
                 }
-                if (keyState[Microsoft.DirectX.DirectInput.Key.F9])
+                if (keyState[Microsoft.DirectX.DirectInput.Key.F9] && !bF9Enfonce)
                 {
-                    // Toggles on every call while F9 is held, so a long press can flip the setting
-                    // several times.
+                    // Toggles once a press, on the call where F9 goes down.
                     bDrawFPS = bDrawFPS ? false : true;
                 }
+                bF9Enfonce = keyState[Microsoft.DirectX.DirectInput.Key.F9];
 
                 if (keyState[Microsoft.DirectX.DirectInput.Key.UpArrow])
                 {
@@ -1696,7 +1712,7 @@ namespace BioRescue.Jeux
 
                         // The first-person camera glides forward along Z, tilted down at pi/4,
                         // over the new maze.
-                        Scene.Camera.Position.Z = 2.5f * iDimentionX * (Environment.TickCount - iTickDepart) / 5000;
+                        Scene.Camera.Position.Z = 2.5f * iDimentionY * (Environment.TickCount - iTickDepart) / 5000;
 
                         break;
 
@@ -1714,7 +1730,7 @@ namespace BioRescue.Jeux
                         Scene.Camera.Position.X = 2.5f * iDimentionX;
                         Scene.Camera.Rotation.Y = (float)0.0;
                         Scene.Camera.Rotation.Z = (float)0.0;
-                        Scene.Camera.Position.Z = 2.5f * iDimentionX * (Environment.TickCount - iTickDepart) / 5000;
+                        Scene.Camera.Position.Z = 2.5f * iDimentionY * (Environment.TickCount - iTickDepart) / 5000;
 
                         // The overhead camera pitches from level to straight down and rises from 5
                         // to 5 times the larger maze side, reaching the height used in play.

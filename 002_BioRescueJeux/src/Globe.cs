@@ -85,6 +85,8 @@ namespace BioRescue.Jeux
         RMText2D tx2dFps, tx2dAide, tx2dRegle0, tx2dRegle1, tx2dTemps, tx2dScore, tx2dAcquisition, tx2dEvaluation, tx2dDistance, tx2dCible, tx2dPosition, tx2dPays;
         Stopwatch Chrono = new Stopwatch();
         bool bDrawFPS = false;
+        bool bF9Enfonce = false;        // touches tenues au tour précédent
+        bool bPauseEnfonce = false;
         int ideltaT = 0;
         SphericVector3 PV3Poursuivant = new SphericVector3();
         SphericVector3 PV3DepartPoursuivant = new SphericVector3();
@@ -296,8 +298,8 @@ namespace BioRescue.Jeux
                         // Coordinates are degrees, a hemisphere letter, then minutes. Example:
                         // "48N52" gives 48 + 52/60 = 48.867; "2E21" gives 2.35, and W/O give a
                         // negative value.
-                        sLatitude = GetNodeDefault(myN, "Lat", "0E0");
-                        sLongitude = GetNodeDefault(myN, "Lon", "0N0");
+                        sLatitude = GetNodeDefault(myN, "Lat", "0N0");
+                        sLongitude = GetNodeDefault(myN, "Lon", "0E0");
                         //on fait direct un determinitsme pour la lat-log
                         if (sLongitude.IndexOf("e") > 0)
                         {
@@ -1018,16 +1020,17 @@ namespace BioRescue.Jeux
                 catch { }
                 return;
             }
-            // Keys are sampled every loop pass, not on edges, so holding F9 or Pause toggles on
-            // every pass while the key stays down.
+            // Keys are sampled every loop pass; F9 and Pause toggle only on the pass where they go
+            // down.
             if (myKeyboardState[Key.Escape])
             {
                 Quitte();
             }
-            if (myKeyboardState[Key.F9])
+            if (myKeyboardState[Key.F9] && !bF9Enfonce)
             {
                 bDrawFPS = !bDrawFPS;
             }
+            bF9Enfonce = myKeyboardState[Key.F9];
             PointF PFoint = new PointF(0, 0);
             KeybMask[0] = false;
             KeybMask[1] = false;
@@ -1041,7 +1044,8 @@ namespace BioRescue.Jeux
 
             // Restarts the background loop whenever it has finished, which makes it repeat.
             SonJouer(sbSonFond, false);
-            if (myKeyboardState[Key.Pause]) bStop = !bStop;
+            if (myKeyboardState[Key.Pause] && !bPauseEnfonce) bStop = !bStop;
+            bPauseEnfonce = myKeyboardState[Key.Pause];
 
         }
 
@@ -1163,13 +1167,15 @@ namespace BioRescue.Jeux
 
         void System.IDisposable.Dispose()
 		{
-			// gp is created only in Jouer, so disposing before Jouer has run throws here.
-			gp.Th_Fin(); 
+			// gp and Scene are created only in Jouer.
+			if (gp != null)
+				gp.Th_Fin(); 
             if (sbSonFond != null)
                 sbSonFond.Dispose();
             if (sbSonTouche != null)
                 sbSonTouche.Dispose();
-			Scene.Dispose();
+			if (Scene != null)
+				Scene.Dispose();
 			RM3DCore.Clean();
 		}
     

@@ -133,6 +133,7 @@ namespace BioRescue.Jeux
 		/// Le test de fin de la boucle des images
 		/// </summary>
         private bool bStop = false;
+        private bool bPauseEnfonce = false;   // Pause tenue au tour précédent
 
         /// <summary>
 		/// drapeau de boucle infinie , tant que l'utilisateur ne quitte pas (pour Windows)
@@ -522,10 +523,11 @@ namespace BioRescue.Jeux
             {
                 Quitte();
             }
-            // Pause toggles bStop. This only affects Chargement and Affiche; it does not end the
-            // inner loop.
-            if (key[Key.Pause])
+            // Pause toggles bStop once a press. This only affects Chargement and Affiche; it does
+            // not end the inner loop.
+            if (key[Key.Pause] && !bPauseEnfonce)
                 bStop = !bStop;
+            bPauseEnfonce = key[Key.Pause];
         }
 
         private void Close()

@@ -217,6 +217,8 @@ namespace BioRescue.Jeux
         private bool bDepart = false;
 
         private bool bDrawFPS = false;
+        private bool bF9Enfonce = false;      // touches tenues au tour précédent
+        private bool bPauseEnfonce = false;
 
         /// <summary>
         /// Screen position of the gap in the word, where the carried letter must be dropped.
@@ -511,13 +513,13 @@ namespace BioRescue.Jeux
                 tempstat = int.Parse(GetNodeDefault(xmlnode, "Tempstat", "5000"), BioEnvironnement.CultureInfoNumeric);
                 iTempsAide = int.Parse(GetNodeDefault(xmlnode, "TempsAide", "30000"), BioEnvironnement.CultureInfoNumeric);
                 iTempsEchec = int.Parse(GetNodeDefault(xmlnode, "TempsSuivant", "60000"), BioEnvironnement.CultureInfoNumeric);
-                // Unlike the other settings, this value is parsed with the current culture.
-                FactEnv = float.Parse(GetNodeDefault(xmlnode, "Env", "1"));
+                FactEnv = float.Parse(GetNodeDefault(xmlnode, "Env", "1"), BioEnvironnement.CultureInfoNumeric);
                 fSensibilite = float.Parse(GetNodeDefault(xmlnode, "Sensibilite", "0.4"), BioEnvironnement.CultureInfoNumeric);
 
                 StreamReader lsr = File.OpenText(Path.Combine(sD3Ddirectory, "Lettres\\brdico.txt"));
 
                 string TestDico = lsr.ReadToEnd();
+                lsr.Close();
                 // Every CRLF becomes a separator, so Mots gets one entry per line of the
                 // dictionary file.
                 TestDico = TestDico.Replace("\r\n", "þ");
@@ -1422,11 +1424,12 @@ namespace BioRescue.Jeux
                 Quitte();
             }
 
-            // Toggles on every poll while the key is held down.
-            if (keys[Key.F9])
+            // Toggles on the poll where the key goes down.
+            if (keys[Key.F9] && !bF9Enfonce)
             {
                 this.bDrawFPS = !this.bDrawFPS;
             }
+            bF9Enfonce = keys[Key.F9];
 
             // Cleared on every poll, so the arrow keys only act while they are held.
             KeybMask[0] = false;
@@ -1441,10 +1444,11 @@ namespace BioRescue.Jeux
             if (keys[Key.DownArrow]) KeybMask[3] = true;
 
             // Pause toggles bStop, which also ends the game loops.
-            if (keys[Key.Pause])
+            if (keys[Key.Pause] && !bPauseEnfonce)
             {
                 bStop = !bStop;
             }
+            bPauseEnfonce = keys[Key.Pause];
         }
 
         /// <summary>

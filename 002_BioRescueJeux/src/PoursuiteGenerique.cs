@@ -140,6 +140,9 @@ namespace BioRescue.Jeux
 		// FPS affichage
 		///////////////
 		private bool					bDrawFPS = false;
+		// Touches tenues au tour précédent
+		private bool					bF9Enfonce = false;
+		private bool					bPauseEnfonce = false;
 
 		// Simplification pour la cognition de l'espace
 		/////////////////////////////
@@ -792,10 +795,10 @@ namespace BioRescue.Jeux
 			if (KeybMask[0])
 				CentreCible.X = (float)System.Math.Max(CentreCible.X , 0.1f*fVelocite/3);
 
-			if (KeybMask[3])
+			if (KeybMask[2])
 				CentreCible.Y = (float)System.Math.Max(CentreCible.Y , 0.1f*fVelocite/3);
 
-			if (KeybMask[2])
+			if (KeybMask[3])
 				CentreCible.Y = (float)System.Math.Min(CentreCible.Y ,- 0.1f*fVelocite/3);
 			
 			if (bInversionY)
@@ -992,8 +995,9 @@ namespace BioRescue.Jeux
 			}
 			//Fps
 			/////
-			if(KeybState[Key.F9])
+			if(KeybState[Key.F9] && !bF9Enfonce)
 				bDrawFPS = !bDrawFPS;
+			bF9Enfonce = KeybState[Key.F9];
 
 			Vecteur = new PointF(0,0);
 			KeybMask[0]=false;
@@ -1013,10 +1017,11 @@ namespace BioRescue.Jeux
 			if (KeybState[Key.DownArrow])
 				KeybMask[3]=true;
 
-			if (KeybState[Key.Pause])
+			if (KeybState[Key.Pause] && !bPauseEnfonce)
 			{
 				bStop = !bStop;
 			}
+			bPauseEnfonce = KeybState[Key.Pause];
 			
 		}
 		private void Close()

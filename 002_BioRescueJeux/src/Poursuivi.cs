@@ -92,6 +92,8 @@ namespace BioRescue.Jeux
 
         bool bCentreAcq = false;
         bool bDrawFPS = false;
+        bool bF9Enfonce = false;        // touches tenues au tour précédent
+        bool bPauseEnfonce = false;
 
         int fpsi = 0;
         float fps = 0;
@@ -968,6 +970,8 @@ namespace BioRescue.Jeux
 
                 ChronoCoule.Reset();
                 ChronoCoule.Start();
+                // No point while sunk: the ten seconds start again at the recovery.
+                ChronoScore.Reset();
 
                 // On a catch the pursuer slows to a tenth and the boat stops dead.
                 PFVitesse.X = PFVitesse.X / 10;
@@ -1041,10 +1045,11 @@ namespace BioRescue.Jeux
             }
 
             // Gestion de l'affichage de FPS en cours d'utilisation
-            if (Buffer[Key.F9])
+            if (Buffer[Key.F9] && !bF9Enfonce)
             {
                 bDrawFPS = !bDrawFPS;
             }
+            bF9Enfonce = Buffer[Key.F9];
 
             ptVitesse = new PointF(0, 0);
 
@@ -1071,8 +1076,9 @@ namespace BioRescue.Jeux
 
             // Pause toggles bStop, which makes Affiche return before drawing, but the main loop
             // keeps polling input.
-            if (Buffer[Key.Pause])
+            if (Buffer[Key.Pause] && !bPauseEnfonce)
                 bStop = !bStop;
+            bPauseEnfonce = Buffer[Key.Pause];
         }
         #endregion
 

@@ -104,6 +104,7 @@ namespace BioRescue.Jeux
 		private bool bStop=false;
 		private bool bBoucle=true;
 		private bool bDrawFPS=false;
+		private bool bF9Enfonce=false;	// F9 tenue au tour précédent
 		private int iScore=0;
 
         private Bio.Enumeration.GameLevel tdDifficulte;
@@ -492,8 +493,9 @@ namespace BioRescue.Jeux
 				this.OBdrapeaux[i].OBdroite.Position.X = fPosTmp+fEcartPaire/2;
 				this.OBdrapeaux[i].OBdroite.Position.Y = 1-this.GetPosY(this.OBdrapeaux[i].OBdroite.Position.X, this.OBdrapeaux[i].OBdroite.Position.Z);
 
-				this.OBdrapeaux[i].OBgauche.Rotation.X = this.GetRotX(this.OBdrapeaux[i].OBgauche.Position.X, this.OBdrapeaux[i].OBgauche.Position.Z, 0);
-				this.OBdrapeaux[i].OBdroite.Rotation.X = this.GetRotX(this.OBdrapeaux[i].OBdroite.Position.X, this.OBdrapeaux[i].OBdroite.Position.Z, 0);
+				// GetRotX takes the distance down the slope as the skier's Z, which is negative.
+				this.OBdrapeaux[i].OBgauche.Rotation.X = this.GetRotX(this.OBdrapeaux[i].OBgauche.Position.X, -this.OBdrapeaux[i].OBgauche.Position.Z, 0);
+				this.OBdrapeaux[i].OBdroite.Rotation.X = this.GetRotX(this.OBdrapeaux[i].OBdroite.Position.X, -this.OBdrapeaux[i].OBdroite.Position.Z, 0);
 
 				this.OBdrapeaux[i].vectDroite = this.OBdrapeaux[i].OBdroite.Position;
 				this.OBdrapeaux[i].fRotD = this.OBdrapeaux[i].OBdroite.Rotation.X;
@@ -1403,7 +1405,7 @@ namespace BioRescue.Jeux
 		/// <summary>
 		/// Returns the pitch, in radians, of a body whose front and back ends sit one unit ahead
 		/// and behind along heading fRotY. The slope is measured from whichever end is lowest
-		/// relative to the skier's centre height.
+		/// relative to the height at the given point.
 		/// </summary>
 		private float GetRotX(float fPosX, float fPosZ, float fRotY)
 		{
@@ -1422,7 +1424,7 @@ namespace BioRescue.Jeux
 			// Clamping keeps both sample points inside the tfPiste grid, with the same limits
 			// GetPosY relies on.
 			fCompRot = GetPosY((float)Math.Min(Math.Max(fPosX+(float)Math.Sin(fRotY),-24.99),24.99), (float)Math.Max(fPosZ-(float)Math.Cos(fRotY),-599.999));
-			fCompRot1 = GetPosY(OBPoursuivi.Position.X, OBpiste2.Position.Z);
+			fCompRot1 = GetPosY(fPosX, fPosZ);
 			fCompRot2 = GetPosY((float)Math.Min(Math.Max(fPosX-(float)Math.Sin(fRotY),-24.99),24.99), (float)Math.Min(fPosZ+(float)Math.Cos(fRotY),-0.999));
 
 			fTmp =  (float)Math.Min(Math.Min(fCompRot,fCompRot1),fCompRot2);
@@ -1512,10 +1514,11 @@ namespace BioRescue.Jeux
 				this.Quitte();
 			}
 
-			if (diks[Key.F9])
+			if (diks[Key.F9] && !this.bF9Enfonce)
 			{
 				this.bDrawFPS = !(this.bDrawFPS);
 			}
+			this.bF9Enfonce = diks[Key.F9];
 		}
         
 		//-
