@@ -76,6 +76,14 @@ namespace BioRescue.Tests
             typeof(Control).GetMethod(enfoncee ? "OnKeyDown" : "OnKeyUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(fenetre, new object[] { new KeyEventArgs(touche) });
         }
 
+        /// <summary> Holds Pause down for a second from the given time, records the pause flag meanwhile, then presses Escape. </summary>
+        static void PauseTenue(Control fenetre, object jeu, long ms, long debut, System.Collections.Generic.List<bool> enPause)
+        {
+            Touche(fenetre, Keys.Pause, ms > debut && ms < debut + 1000);
+            if (ms > debut + 100 && ms < debut + 1000) enPause.Add((bool)Champ(jeu, "bStop"));
+            if (ms > debut + 1500) Touche(fenetre, Keys.Escape, true);
+        }
+
         static object Champ(object o, string nom)
         {
             for (Type t = o.GetType(); ; t = t.BaseType)
@@ -127,9 +135,11 @@ namespace BioRescue.Tests
         }
 
         [Fact]
-        public void Poursuivi_TheBoatKeptClearOfTheGalleyScoresEveryTenSeconds()
+        public void Poursuivi_TheBoatKeptClearOfTheGalleyScoresEveryTenSeconds_AndNotWhileSunk()
         {
             Assert.Equal(1, Jouer(7, 11, GameLevel.Facile, "0 20 20"));
+            // Steered forward into the galley, the boat sinks for ten seconds: no point meanwhile.
+            Assert.Equal(0, Jouer(7, 13, GameLevel.Facile, "0 20 20", "5200 20 17"));
         }
 
         [Fact]
@@ -150,6 +160,13 @@ namespace BioRescue.Tests
             // right turns the pointer east onto it; Tempstat 2 s.
             Assert.InRange(Jouer(8, 10, GameLevel.Facile, "0 20 20", "5500 23 20", "12500 20 20"), 1, 5);
             Assert.Equal(0, Jouer(8, 5, GameLevel.Facile, "0 20 20"));
+
+            // Pause held down for a second pauses once, however many frames pass.
+            var enPause = new System.Collections.Generic.List<bool>();
+            JouerAvec(j => new Globe(j, Path.Combine(UserDirectory, "PGlobe.xml"), D3DDirectory),
+                (fenetre, globe, ms) => PauseTenue(fenetre, globe, ms, 7000, enPause), Descripteur(10, GameLevel.Facile, "0 20 20"));
+            Assert.True(enPause.Count > 10);
+            Assert.DoesNotContain(false, enPause);
         }
 
         [Fact]
@@ -346,13 +363,7 @@ namespace BioRescue.Tests
             using (Interlude pause = new Interlude(jeux, D3DDirectory))
             {
                 watch.Restart();
-                regard.Tick += delegate
-                {
-                    long ms = watch.ElapsedMilliseconds;
-                    Touche(jeux, Keys.Pause, ms > 1000 && ms < 2000);
-                    if (ms > 1100 && ms < 2000) enPause.Add((bool)Champ(pause, "bStop"));
-                    if (ms > 2500) Touche(jeux, Keys.Escape, true);
-                };
+                regard.Tick += delegate { PauseTenue(jeux, pause, watch.ElapsedMilliseconds, 1000, enPause); };
                 jeux.Show();
                 regard.Start();
                 pause.MainLoop(30);
