@@ -41,15 +41,13 @@ namespace BioRescue.Tests
         static int JouerDedale(string dimensions, int secondes, Action<DedaleSimple> pendantLaCalibration, params string[] script)
         {
             string file = Plates.Script("<Game><Level ID=\"Facile\" " + dimensions + "/></Game>");
-            using (CJeux jeux = new CJeux())
-            using (Timer calibration = new Timer { Interval = 500 })
+            bool fait = false;
+            return JouerAvec(j => new DedaleSimple(j, file, D3DDirectory), (fenetre, dedale, ms) =>
             {
-                DedaleSimple dedale = new DedaleSimple(jeux, file, BioRescue.Environnement.BioRescueEnvironnement.D3DDirectory);
-                calibration.Tick += delegate { calibration.Stop(); pendantLaCalibration(dedale); };
-                jeux.Show();
-                calibration.Start();
-                return dedale.Jouer(Descripteur(secondes, GameLevel.Facile, script));
-            }
+                if (fait || ms < 500) return;
+                fait = true;
+                pendantLaCalibration(dedale);
+            }, Descripteur(secondes, GameLevel.Facile, script));
         }
 
         /// <summary> Plays an exercise built on the game window, while a timer looks at it every 10 ms with the milliseconds played. </summary>
@@ -348,8 +346,7 @@ namespace BioRescue.Tests
             using (CJeux jeux = new CJeux())
             using (Timer escape = new Timer { Interval = 1000 })
             {
-                // The key goes to the window, as a key pressed by the person would.
-                escape.Tick += delegate { typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(jeux, new object[] { new KeyEventArgs(Keys.Escape) }); };
+                escape.Tick += delegate { Touche(jeux, Keys.Escape, true); };
                 jeux.Show();
                 escape.Start();
                 jeux.Interlude(30);
