@@ -147,18 +147,18 @@ internal sealed class DuneSerie : Plateforme {
         // with Rotate180 it becomes (30, 35); with Rotate270 it becomes (5, 30).
         switch( turnAcquisition ) {
         case Turn.Rotate90: // Permute X et Y pour une rotation de 90°
-            float x7    = ptCentre.X;
+            float fTemp = ptCentre.X;
             ptCentre.X  = LARGEUR_PLAQUE - ptCentre.Y;
-            ptCentre.Y  = x7;
+            ptCentre.Y  = fTemp;
             break;
         case Turn.Rotate180:
             ptCentre.X  = LARGEUR_PLAQUE - ptCentre.X;
             ptCentre.Y  = LARGEUR_PLAQUE - ptCentre.Y;
             break;
         case Turn.Rotate270:
-            x7          = LARGEUR_PLAQUE - ptCentre.X;
+            fTemp       = LARGEUR_PLAQUE - ptCentre.X;
             ptCentre.X  = ptCentre.Y;
-            ptCentre.Y  = x7;
+            ptCentre.Y  = fTemp;
             break;
         }
         

@@ -146,22 +146,20 @@ public class EvtTrameLoadedArgs : EventArgs {
         // The centre is returned in PictureBox pixel coordinates; _iPlaqueLargeur must not be zero
         // or the division yields infinity or NaN.
         PointF  ptTmp       = new PointF();
-        int x7              = 0;
-        int x8              = 0;
 
         int iWidth          = _pbox.Width;
         int iHeight         = _pbox.Height;
 
         // The plate is drawn as the largest square that fits in the picture box. With a 400x300
         // box, the square is 300 and is offset 50 px horizontally.
-        int iSquare         = Math.Min(iHeight-x8, iWidth-x7);
-        int x9              = Math.Max((iWidth-x7-iSquare)/2, 0);
-        int y5              = Math.Max((iHeight-x8-iSquare)/2, 0);
+        int iSquare         = Math.Min(iHeight, iWidth);
+        int iDecalageX      = Math.Max((iWidth-iSquare)/2, 0);
+        int iDecalageY      = Math.Max((iHeight-iSquare)/2, 0);
 
         // Plate units are scaled into the square. With a plate width of 40 and a centre X of 10 in
         // a 300 px square, this gives 50 + 75 = 125 px.
-        ptTmp.X             = x9 + iSquare*ptCentre.X/_iPlaqueLargeur;
-        ptTmp.Y             = y5 + iSquare*ptCentre.Y/_iPlaqueLargeur;
+        ptTmp.X             = iDecalageX + iSquare*ptCentre.X/_iPlaqueLargeur;
+        ptTmp.Y             = iDecalageY + iSquare*ptCentre.Y/_iPlaqueLargeur;
 
         return ptTmp;
     }

@@ -1656,8 +1656,7 @@ namespace Gplaque
             ptOppose.X = 2 * _ptMoyen.X - ptMax.pt.X;
             ptOppose.Y = 2 * _ptMoyen.Y - ptMax.pt.Y;
 
-            CouplePoint cpRes = new CouplePoint(ptMax.pt, ptOppose);
-            return cpRes;
+            return new CouplePoint(ptMax.pt, ptOppose);
         }
         private PointD CentreMoyen(List<PointValeur> _lPT)
         {
@@ -1689,11 +1688,11 @@ namespace Gplaque
         private void RotationCentre(List<PointValeur> _lPt, double _dCos, double _dSin)
         {
             double x;
-            for (int y = 0; y < _lPt.Count; y++)
+            for (int i = 0; i < _lPt.Count; i++)
             {
-                x = _lPt[y].pt.X;
-                _lPt[y].pt.X = _lPt[y].pt.X * _dCos - _lPt[y].pt.Y * _dSin;
-                _lPt[y].pt.Y = x * _dSin + _lPt[y].pt.Y * _dCos;
+                x = _lPt[i].pt.X;
+                _lPt[i].pt.X = _lPt[i].pt.X * _dCos - _lPt[i].pt.Y * _dSin;
+                _lPt[i].pt.Y = x * _dSin + _lPt[i].pt.Y * _dCos;
             }
         }
         private double RayonMin(List<PointValeur> _lPT, double _dRayonMax)
@@ -2496,7 +2495,7 @@ namespace Gplaque
                 {
                     plActive.EmpreinteImage(graphImage, rectImg, modeAffichage);
                 }
-                if ((int)(iEltAffiche - ElementAffiche.Empreinte) != 0)
+                if ((iEltAffiche - ElementAffiche.Empreinte) != 0)
                 {
                     if (!InformationImage(graphImage, (int)iEltAffiche, graphChenille, bmpChenille))
                         graphImage = null;
@@ -2594,8 +2593,8 @@ namespace Gplaque
                     ptfCgGauche = plActive.TalonGauche;
                     ptfCgGauche.X *= fPasCapteur;
                     ptfCgGauche.Y = (ptfCgGauche.Y + 1) * fPasCapteur;
-                    _graph.DrawLine(penTalon, (float)(rectImg.X + rectImg.Width / 2), ptfCgDroit.Y, (float)(rectImg.X + rectImg.Width), ptfCgDroit.Y);
-                    _graph.DrawLine(penTalon, (float)(rectImg.X), ptfCgGauche.Y, (float)(rectImg.X + rectImg.Width / 2), ptfCgGauche.Y);
+                    _graph.DrawLine(penTalon, rectImg.X + rectImg.Width / 2, ptfCgDroit.Y, rectImg.X + rectImg.Width, ptfCgDroit.Y);
+                    _graph.DrawLine(penTalon, rectImg.X, ptfCgGauche.Y, rectImg.X + rectImg.Width / 2, ptfCgGauche.Y);
                 }
                 catch
                 {
@@ -2641,9 +2640,9 @@ namespace Gplaque
                 try
                 {
                     if (sequenceInfo != null && sequenceInfo.TrameCount > 0 && sequenceInfo[sequenceInfo.CurrentPosition] != null)
-                        _graph.DrawString(sMsgAcquire + ": " + (((iDelaiCapture - sequenceInfo[sequenceInfo.CurrentPosition].Temps) / 1000)).ToString() + " s", FontAcquisition, BrushInfo, (float)(rectImg.Width - 120), (float)(rectImg.Height - 30));
+                        _graph.DrawString(sMsgAcquire + ": " + (((iDelaiCapture - sequenceInfo[sequenceInfo.CurrentPosition].Temps) / 1000)).ToString() + " s", FontAcquisition, BrushInfo, rectImg.Width - 120, rectImg.Height - 30);
                     else
-                        _graph.DrawString(sMsgAcquire + ": " + ((iDelaiCapture / 1000)).ToString() + " s", FontAcquisition, BrushInfo, (float)(rectImg.Width - 120), (float)(rectImg.Height - 30));
+                        _graph.DrawString(sMsgAcquire + ": " + ((iDelaiCapture / 1000)).ToString() + " s", FontAcquisition, BrushInfo, rectImg.Width - 120, rectImg.Height - 30);
                 }
                 catch
                 {
@@ -2658,7 +2657,7 @@ namespace Gplaque
             {
                 try
                 {
-                    _graph.DrawString(sMsgTime + ": " + (sequenceInfo[sequenceInfo.CurrentPosition].Temps / 1000).ToString("F0") + " s", FontInfo, BrushInfo, (float)(rectImg.Width - 90), (float)(rectImg.Height - 30));
+                    _graph.DrawString(sMsgTime + ": " + (sequenceInfo[sequenceInfo.CurrentPosition].Temps / 1000).ToString("F0") + " s", FontInfo, BrushInfo, rectImg.Width - 90, rectImg.Height - 30);
                 }
                 catch
                 {
@@ -2762,7 +2761,7 @@ namespace Gplaque
                         dAngleT = -RMMath.Round(RMMath.AngleVecteur2D(ptRet, ptHautTT, ptRet, new PointF(ptRet.X, 0)), 1);
                         DroiteDessine(_graph, pPointilles, ptRet, new PointF(ptRet.X, 10));
                         if (ptRet.Y > rayon)
-                            _graph.DrawArc(pPointilles, ptRet.X - (float)(ptRet.Y - rayon), rayon, (float)(ptRet.Y - rayon) * 2, (float)(ptRet.Y - rayon) * 2, 270, (float)dAngleT);
+                            _graph.DrawArc(pPointilles, ptRet.X - (ptRet.Y - rayon), rayon, (ptRet.Y - rayon) * 2, (ptRet.Y - rayon) * 2, 270, (float)dAngleT);
                         sTexte = dAngleT.ToString("F1") + "°";
                         size = _graph.MeasureString(sTexte, FontTexte);
                         _graph.FillRectangle(brEtiq, Math.Max(0, ptRet.X - size.Width - 2), rayon - size.Height - 2, size.Width, size.Height);
@@ -2773,10 +2772,10 @@ namespace Gplaque
                         dAngleA = -RMMath.Round(RMMath.AngleVecteur2D(ptRet, ptBasTT, ptRet, new PointF(ptRet.X, 0)), 1);
                         DroiteDessine(_graph, pPointilles, ptRet, new PointF(ptRet.X, 10));
                         if (ptRet.Y > rayon)
-                            _graph.DrawArc(pPointilles, ptRet.X - (float)(ptRet.Y - rayon), rayon, (float)(ptRet.Y - rayon) * 2, (float)(ptRet.Y - rayon) * 2, 270, (float)dAngleA);
+                            _graph.DrawArc(pPointilles, ptRet.X - (ptRet.Y - rayon), rayon, (ptRet.Y - rayon) * 2, (ptRet.Y - rayon) * 2, 270, (float)dAngleA);
                         sTexte = dAngleA.ToString("F1") + "°";
                         size = _graph.MeasureString(sTexte, FontTexte);
-                        ptD_T_T.X = (float)Math.Min(ptRet.X + 1, ((plActive.PlaqueLargeur) - 1) * fPasCapteur - size.Width);
+                        ptD_T_T.X = Math.Min(ptRet.X + 1, ((plActive.PlaqueLargeur) - 1) * fPasCapteur - size.Width);
                         ptD_T_T.Y = rayon - size.Height - 2;
                         _graph.FillRectangle(brEtiq, ptD_T_T.X, ptD_T_T.Y, size.Width, size.Height);
                         _graph.DrawString(sTexte, FontTexte, brTexte, ptD_T_T.X, ptD_T_T.Y);
@@ -2805,7 +2804,7 @@ namespace Gplaque
                             _graph.DrawArc(pPointilles, ptRet.X - rayon, ptRet.Y - rayon, rayon * 2, rayon * 2, 0, -(float)(dAngleA));
                             if (RMMath.DroiteIntersection(ptBasTA, ptHautTA, new PointF(ptRet.X + rayon, ptRet.Y), new PointF(ptRet.X + rayon, 0), ref ptD_T_T))
                             {
-                                ptD_T_T.Y = (float)Math.Min(ptD_T_T.Y, ((plActive.PlaqueLargeur) - 1) * fPasCapteur - size.Height);
+                                ptD_T_T.Y = Math.Min(ptD_T_T.Y, ((plActive.PlaqueLargeur) - 1) * fPasCapteur - size.Height);
                                 _graph.FillRectangle(brEtiq, ptD_T_T.X, ptD_T_T.Y, size.Width, size.Height);
                                 _graph.DrawString(sTexte, FontTexte, brTexte, ptD_T_T);
                             }
@@ -2815,7 +2814,7 @@ namespace Gplaque
                             _graph.DrawArc(pPointilles, ptRet.X - rayon, ptRet.Y - rayon, rayon * 2, rayon * 2, 180, -(float)(dAngleA));
                             if (RMMath.DroiteIntersection(ptBasTA, ptHautTA, new PointF(ptRet.X - rayon, ptRet.Y), new PointF(ptRet.X - rayon, 0), ref ptD_T_T))
                             {
-                                ptD_T_T.Y = (float)Math.Min(ptD_T_T.Y, ((plActive.PlaqueLargeur) - 1) * fPasCapteur - size.Height);
+                                ptD_T_T.Y = Math.Min(ptD_T_T.Y, ((plActive.PlaqueLargeur) - 1) * fPasCapteur - size.Height);
                                 ptD_T_T.X = Math.Max(0, ptRet.X - rayon - size.Width);
                                 _graph.FillRectangle(brEtiq, ptD_T_T.X, ptD_T_T.Y, size.Width, size.Height);
                                 _graph.DrawString(sTexte, FontTexte, brTexte, ptD_T_T);
@@ -3250,7 +3249,7 @@ namespace Gplaque
                 _graph.DrawLine(pPen, ptOld, pt);
                 ptOld = pt;
             }
-            _graph.DrawString(sMsgZoom + " X" + _fZoom.ToString(), FontInfo, BrushInfo, (float)(_rectImg.Width - 60), (float)(_rectImg.Height - 15));
+            _graph.DrawString(sMsgZoom + " X" + _fZoom.ToString(), FontInfo, BrushInfo, _rectImg.Width - 60, _rectImg.Height - 15);
             return true;
         }
 
@@ -3372,7 +3371,7 @@ namespace Gplaque
             {
                 plActive.EmpreinteImage(graphImage, new Rectangle(0, 0, _iSize, _iSize), _modeAffichage);
             }
-            if ((int)(_eltAffiche - ElementAffiche.Empreinte) != 0)
+            if ((_eltAffiche - ElementAffiche.Empreinte) != 0)
             {
                 if (!InformationImage(graphImage, (int)_eltAffiche, null,null))
                     plActive.bitmap = null;

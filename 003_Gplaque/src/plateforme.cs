@@ -237,7 +237,7 @@ namespace Gplaque
 		/// Side length of the square coordinate frame used for both axes; xMax, yMax and PasCapteur
 		/// all depend on it.
 		/// </summary>
-		const float PLATEFORM_WITH = 40;
+		const float PLATEFORM_WIDTH = 40;
 
 		const int PAS_ERREUR =1;
 		const int ERREUR_PORT_NON_DETECTE =-2;
@@ -253,7 +253,7 @@ namespace Gplaque
 		public WinPosturo()
 		{
 			plaqueType = Plaque.WinPosturo;
-			iPlaqueLargeur = (int)PLATEFORM_WITH;
+			iPlaqueLargeur = (int)PLATEFORM_WIDTH;
 		}
 
 
@@ -335,7 +335,7 @@ namespace Gplaque
 		}
 		public override float xMax()
 		{
-			return PLATEFORM_WITH;
+			return PLATEFORM_WIDTH;
 		}
 		public override float yMin()
 		{
@@ -343,7 +343,7 @@ namespace Gplaque
 		}
 		public override float yMax()
 		{
-			return PLATEFORM_WITH;
+			return PLATEFORM_WIDTH;
 		}
 		public override bool RessourcesCharge()
 		{
@@ -369,7 +369,7 @@ namespace Gplaque
 		{
 			// Converts a drawn length to units per platform unit; e.g. 400 pixels across the
 			// 40-unit plate gives 10 per unit.
-			return _fLongueur / PLATEFORM_WITH;
+			return _fLongueur / PLATEFORM_WIDTH;
 		}
 
 		public override PointF TalonGaucheExterieur()
