@@ -47,7 +47,7 @@ namespace BioRescue.Environnement
 			XmlDocument pXmlDocDir=new XmlDocument();
 			pXmlDocDir.Load(ParamUserFile);
 
-			XmlNode pXmlNodeDir =(XmlNode)pXmlDocDir.SelectSingleNode("/Application/Directory");
+			XmlNode pXmlNodeDir =pXmlDocDir.SelectSingleNode("/Application/Directory");
 			XmlAttribute pXmlAttributeDir;
 			if (pXmlNodeDir.Attributes[_sDirectory]==null)
 			{
@@ -209,19 +209,19 @@ namespace BioRescue.Environnement
         {
             string[] sScoreText = new string[7];
             string sScore;
-            string[] sScoreTest;
+            string[] sScoreLignes;
             sScoreText[0] = BioRescueString.MSG_ScoreNone.Trim();
             sScoreText[1] = BioRescueString.MSG_ScoreDefault_0.Trim();
             sScoreText[6] = BioRescueString.MSG_ScoreDefault_5.Trim();
             sScore = BioRescueString.ResourceManager.GetString("MSG_Score" + _iIdAnal);
             // Blank lines are dropped. The chosen text must still keep at least four lines, or
             // indexing below throws IndexOutOfRangeException; lines past the fourth are ignored.
-            if (sScore == null) sScoreTest = BioRescueString.MSG_ScoreDefault.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
-            else sScoreTest = sScore.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
-            sScoreText[2] = sScoreTest[0].Trim();
-            sScoreText[3] = sScoreTest[1].Trim();
-            sScoreText[4] = sScoreTest[2].Trim();
-            sScoreText[5] = sScoreTest[3].Trim();
+            if (sScore == null) sScoreLignes = BioRescueString.MSG_ScoreDefault.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+            else sScoreLignes = sScore.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+            sScoreText[2] = sScoreLignes[0].Trim();
+            sScoreText[3] = sScoreLignes[1].Trim();
+            sScoreText[4] = sScoreLignes[2].Trim();
+            sScoreText[5] = sScoreLignes[3].Trim();
             return (sScoreText);
         }
         #endregion

@@ -19,7 +19,7 @@ namespace BioRescue.Variable
         /// <summary>
         /// Plaque en cours
         /// </summary>
-        public static Gplaque.Plaque plaque = unchecked((Gplaque.Plaque)(-1));
+        public static Gplaque.Plaque plaque = Gplaque.Plaque.NonDefini;
     }
 }
 
