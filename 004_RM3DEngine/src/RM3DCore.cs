@@ -116,20 +116,20 @@ namespace RM3DEngine
         //choose the correct format for the main device
         static Format GetCorrectFormat(Control _renderControl)
         { 
-            int deviceID   = GetRenderAdapterID(_renderControl);
+            int adapterID  = GetRenderAdapterID(_renderControl);
             int correctDevice = GetRenderControlD3DdeviceID(_renderControl);
             
-            if (Manager.CheckDeviceType(deviceID, DeviceType.Hardware, 
-                                       Manager.Adapters[deviceID].CurrentDisplayMode.Format, Format.X8R8G8B8, presentsParams[correctDevice].Windowed))
+            if (Manager.CheckDeviceType(adapterID, DeviceType.Hardware, 
+                                       Manager.Adapters[adapterID].CurrentDisplayMode.Format, Format.X8R8G8B8, presentsParams[correctDevice].Windowed))
                 return Format.X8R8G8B8;
-            if (Manager.CheckDeviceType(deviceID, DeviceType.Hardware, 
-                                       Manager.Adapters[deviceID].CurrentDisplayMode.Format, Format.X8B8G8R8, presentsParams[correctDevice].Windowed))
+            if (Manager.CheckDeviceType(adapterID, DeviceType.Hardware, 
+                                       Manager.Adapters[adapterID].CurrentDisplayMode.Format, Format.X8B8G8R8, presentsParams[correctDevice].Windowed))
                 return Format.X8B8G8R8;
-            if (Manager.CheckDeviceType(deviceID, DeviceType.Hardware, 
-                                       Manager.Adapters[deviceID].CurrentDisplayMode.Format, Format.A8R8G8B8, presentsParams[correctDevice].Windowed))
+            if (Manager.CheckDeviceType(adapterID, DeviceType.Hardware, 
+                                       Manager.Adapters[adapterID].CurrentDisplayMode.Format, Format.A8R8G8B8, presentsParams[correctDevice].Windowed))
                 return Format.A8R8G8B8; 
-            if (Manager.CheckDeviceType(deviceID, DeviceType.Hardware, 
-                                       Manager.Adapters[deviceID].CurrentDisplayMode.Format, Format.R8G8B8, presentsParams[correctDevice].Windowed))
+            if (Manager.CheckDeviceType(adapterID, DeviceType.Hardware, 
+                                       Manager.Adapters[adapterID].CurrentDisplayMode.Format, Format.R8G8B8, presentsParams[correctDevice].Windowed))
                 return Format.R8G8B8;
             
             return  Format.R5G6B5;
@@ -142,16 +142,16 @@ namespace RM3DEngine
         internal static DepthFormat GetCorrectDepthFormat(Control _renderControl)
         {
             //Try Z
-            int deviceID   = GetRenderAdapterID(_renderControl);
+            int adapterID  = GetRenderAdapterID(_renderControl);
             int correctDevice = GetRenderControlD3DdeviceID(_renderControl);
             
-            if (Manager.CheckDepthStencilMatch(deviceID, DeviceType.Hardware, 
+            if (Manager.CheckDepthStencilMatch(adapterID, DeviceType.Hardware, 
                     presentsParams[correctDevice].BackBufferFormat, presentsParams[correctDevice].BackBufferFormat, DepthFormat.D24S8))
                 return DepthFormat.D24S8;
-            if (Manager.CheckDepthStencilMatch(deviceID, DeviceType.Hardware, 
+            if (Manager.CheckDepthStencilMatch(adapterID, DeviceType.Hardware, 
                     presentsParams[correctDevice].BackBufferFormat, presentsParams[correctDevice].BackBufferFormat, DepthFormat.D24X8))
                 return DepthFormat.D24X8;
-            if (Manager.CheckDepthStencilMatch(deviceID, DeviceType.Hardware, 
+            if (Manager.CheckDepthStencilMatch(adapterID, DeviceType.Hardware, 
                     presentsParams[correctDevice].BackBufferFormat, presentsParams[correctDevice].BackBufferFormat, DepthFormat.D32))
                 return DepthFormat.D32;
         
@@ -210,18 +210,18 @@ namespace RM3DEngine
                 presentParam.MultiSample = MultiSampleType.None;
    
             
-            int deviceID = GetRenderAdapterID(_controlRender);
+            int adapterID = GetRenderAdapterID(_controlRender);
             Microsoft.DirectX.Direct3D.Device device;
             // Tries hardware vertex processing first, then software if that creation throws. A
             // failure in the second attempt is not caught.
             try
             {
-                device = new Microsoft.DirectX.Direct3D.Device(deviceID, DeviceType.Hardware, _controlRender,
+                device = new Microsoft.DirectX.Direct3D.Device(adapterID, DeviceType.Hardware, _controlRender,
                     CreateFlags.HardwareVertexProcessing, presentParam);
             }
             catch
             {
-                device = new Microsoft.DirectX.Direct3D.Device(deviceID, DeviceType.Hardware, _controlRender,
+                device = new Microsoft.DirectX.Direct3D.Device(adapterID, DeviceType.Hardware, _controlRender,
                     CreateFlags.SoftwareVertexProcessing, presentParam);
             }
 
@@ -241,7 +241,7 @@ namespace RM3DEngine
             catch
             {
                 device.Dispose();
-                device = new Microsoft.DirectX.Direct3D.Device(deviceID, DeviceType.Hardware, _controlRender,
+                device = new Microsoft.DirectX.Direct3D.Device(adapterID, DeviceType.Hardware, _controlRender,
                     CreateFlags.SoftwareVertexProcessing, presentParam);
                 d3DDevices.Add(device);
             }

@@ -375,10 +375,10 @@ namespace RM3DEngine
             // The cursor is mapped to the range -1..1 and divided by the projection scale, which
             // gives a view-space direction at depth 1. On an 800 pixel wide back buffer, x = 600
             // gives 2*600/800 - 1 = 0.5 before the division by M11.
-            vDirProj.X = ((float)(2 * x) / (float)(RM3DCore.D3DDevices[iD3DDeviceID].PresentationParameters.BackBufferWidth) - 1.0f) / matriceProjection.M11;
+            vDirProj.X = ((float)(2 * x) / RM3DCore.D3DDevices[iD3DDeviceID].PresentationParameters.BackBufferWidth - 1.0f) / matriceProjection.M11;
             // The sign is flipped because window y grows downward while view-space y grows upward.
             // The cursor at y = 0 maps to +1 before the division by M22.
-            vDirProj.Y = -((float)(2 * y) / (float)(RM3DCore.D3DDevices[iD3DDeviceID].PresentationParameters.BackBufferHeight) - 1.0f) / matriceProjection.M22;
+            vDirProj.Y = -((float)(2 * y) / RM3DCore.D3DDevices[iD3DDeviceID].PresentationParameters.BackBufferHeight - 1.0f) / matriceProjection.M22;
             vDirProj.Z = 1.0f;
             Matrix matriceVue = RM3DCore.D3DDevices[iD3DDeviceID].GetTransform(Microsoft.DirectX.Direct3D.TransformType.View);
             // Inverting the view matrix gives camera-to-world, so rows 1 to 3 rotate the ray into
@@ -389,8 +389,6 @@ namespace RM3DEngine
             v.X = vDirProj.X * matriceVue.M11 + vDirProj.Y * matriceVue.M21 + vDirProj.Z * matriceVue.M31;
             v.Y = vDirProj.X * matriceVue.M12 + vDirProj.Y * matriceVue.M22 + vDirProj.Z * matriceVue.M32;
             v.Z = vDirProj.X * matriceVue.M13 + vDirProj.Y * matriceVue.M23 + vDirProj.Z * matriceVue.M33;
-            RMObject nearObject = null;
-
             v.Normalize();
 
             Vector3 vA;
@@ -401,7 +399,7 @@ namespace RM3DEngine
             vA.Z = matriceVue.M43;
             // The ray origin is pushed 0.01 units forward along the ray, off the eye point.
             vA = vA + (v * 0.01f);
-            RMObject OMemoNear = null;
+            RMObject nearObject = null;
             // When nothing is hit, the distance stays at MaxValue and null is returned. When two
             // objects are hit at the same distance, the strict comparison keeps the one that comes
             // first in the list.
@@ -416,11 +414,10 @@ namespace RM3DEngine
                     if (fd < fNeard)
                     {
                         fNeard = fd;
-                        OMemoNear = obj;
+                        nearObject = obj;
                     }
                 }
             }
-            nearObject = OMemoNear;
             return nearObject;
         }
 
@@ -498,15 +495,15 @@ namespace RM3DEngine
                 // The eye flag is toggled on every frame, even in mono mode, so stereo output
                 // alternates eyes from one frame to the next.
                 camera.LeftEyeFrame = !camera.LeftEyeFrame;
-                bool b = RM3DCore.EndRender(ctrlRender);
+                bool bRendu = RM3DCore.EndRender(ctrlRender);
                 // When EndRender fails, the method returns early and the lights stay enabled until
                 // the next frame resets them.
-                if (!b)
-                    return b;
+                if (!bRendu)
+                    return bRendu;
                 //Light off
                 for (int i = 0; i < lights.Count; i++)
                     RM3DCore.D3DDevices[iD3DDeviceID].Lights[i].Enabled = false;
-                return b;
+                return bRendu;
             }
             catch
             {
