@@ -1166,13 +1166,13 @@ namespace BioRescue.Jeux
                 Scene.GetObject("splash").Position.Z = 4;
 
 
-                RMObject o = Scene.GetObject("progbar");
-                if (o != null)
+                RMObject rmoProgBar = Scene.GetObject("progbar");
+                if (rmoProgBar != null)
                 {
                     // The bar grows with acquisition progress up to a width of 0.089. The same
                     // maximum is used during the interlude.
-                    o.Scaling.X = 0.089f * i / nb;
-                    o.Position.Y = -0.005f;
+                    rmoProgBar.Scaling.X = 0.089f * i / nb;
+                    rmoProgBar.Position.Y = -0.005f;
 
                 }
             }

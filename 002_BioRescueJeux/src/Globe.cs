@@ -221,13 +221,13 @@ namespace BioRescue.Jeux
             if (bStop) return false;
             if (i > 0)
             {
-				RMObject tmp =Scene.GetObject("progbar");
-				if (tmp != null)
+				RMObject rmoProgBar =Scene.GetObject("progbar");
+				if (rmoProgBar != null)
 				{   
 					// Grows the progress bar from 0 to full width 0.089 as i goes from 0 to nb.
 					// Example: i=2500, nb=5000 gives 0.0445.
-					tmp.Scaling.X = 0.089f * i / nb;
-					tmp.Position.Y = -0.005f;
+					rmoProgBar.Scaling.X = 0.089f * i / nb;
+					rmoProgBar.Position.Y = -0.005f;
 				}
 			}
 
@@ -278,28 +278,28 @@ namespace BioRescue.Jeux
             float fLatitude = 0;
             float fLongitude = 0;
             // Sélection du noeud correspondant au jeu
-            XmlNode myNN = mXmlDocument.DocumentElement.SelectSingleNode("/Game/Level[@ID=\"" + _tdDifficulte.ToString() + "\"]");
-            if (myNN != null)
+            XmlNode levelNode = mXmlDocument.DocumentElement.SelectSingleNode("/Game/Level[@ID=\"" + _tdDifficulte.ToString() + "\"]");
+            if (levelNode != null)
             {
-                fVelocite = float.Parse(GetNodeDefault(myNN, "Vitesse", "1.0"), BioEnvironnement.CultureInfoNumeric);
-                tempstat = int.Parse(GetNodeDefault(myNN, "Tempstat", "1"), BioEnvironnement.CultureInfoNumeric);
-                factor = float.Parse(GetNodeDefault(myNN, "Rayon", "1"), BioEnvironnement.CultureInfoNumeric);
+                fVelocite = float.Parse(GetNodeDefault(levelNode, "Vitesse", "1.0"), BioEnvironnement.CultureInfoNumeric);
+                tempstat = int.Parse(GetNodeDefault(levelNode, "Tempstat", "1"), BioEnvironnement.CultureInfoNumeric);
+                factor = float.Parse(GetNodeDefault(levelNode, "Rayon", "1"), BioEnvironnement.CultureInfoNumeric);
                 // fRayonTest is multiplied, not assigned, so calling ChargeParams twice on the
                 // same instance scales the hit radius twice; Villes is also appended to, not
                 // cleared.
                 fRayonTest *= factor;
-                foreach (XmlNode myN in myNN.ChildNodes)
+                foreach (XmlNode villeNode in levelNode.ChildNodes)
                 {
                     mVille = new Ville();
-                    if (myN.LocalName == "Ville")
+                    if (villeNode.LocalName == "Ville")
                     {
-                        mVille.nom = GetNodeDefault(myN, "nom", "");
-                        mVille.pays = GetNodeDefault(myN, "pays", "");
+                        mVille.nom = GetNodeDefault(villeNode, "nom", "");
+                        mVille.pays = GetNodeDefault(villeNode, "pays", "");
                         // Coordinates are degrees, a hemisphere letter, then minutes. Example:
                         // "48N52" gives 48 + 52/60 = 48.867; "2E21" gives 2.35, and W/O give a
                         // negative value.
-                        sLatitude = GetNodeDefault(myN, "Lat", "0N0");
-                        sLongitude = GetNodeDefault(myN, "Lon", "0E0");
+                        sLatitude = GetNodeDefault(villeNode, "Lat", "0N0");
+                        sLongitude = GetNodeDefault(villeNode, "Lon", "0E0");
                         //on fait direct un determinitsme pour la lat-log
                         if (sLongitude.IndexOf("e") > 0)
                         {
@@ -363,7 +363,7 @@ namespace BioRescue.Jeux
                         mVille.longitude = fLongitude;
 
 
-                        mVille.imagefile = GetNodeDefault(myN, "imagefile", "");
+                        mVille.imagefile = GetNodeDefault(villeNode, "imagefile", "");
                         Villes.Add(mVille);
                     }
                 }
@@ -579,7 +579,7 @@ namespace BioRescue.Jeux
             RMObject obpanel = Scene.GetObject("panel");
             SphericVector3 sv = PV3Poursuivant.AddAll(PV3DepartPoursuivant);
             obpanel.Rotation.Z = (float)Math.PI / 2 + sv.Theta;
-            obpanel.Rotation.Y = (float)sv.Phy;
+            obpanel.Rotation.Y = sv.Phy;
             obpanel.Rotation.X = 0;
             // Places the panel at 4.9 units ahead of the camera, 2.34 up and 3.48 to the side, so
             // it stays fixed on screen.
@@ -629,28 +629,24 @@ namespace BioRescue.Jeux
             OBPoursuivant.Position = pv;
             Scene.Camera.UseTarget = true;
             Scene.Camera.Target = OBPoursuivi;
-            SphericVector3 theta = new SphericVector3(1, pv.Phy, pv.Theta);
+            Vector3 vPointeur = new SphericVector3(1, pv.Phy, pv.Theta);
             OBPoursuivant.Rotation.Z = (float)Math.PI / 2 + pv.Theta;
-            OBPoursuivant.Rotation.Y = (float)pv.Phy;
+            OBPoursuivant.Rotation.Y = pv.Phy;
             OBPoursuivant.Rotation.X = 0;
             pv = PV3DepartPoursuivi.AddAll(PV3Poursuivi);
             OBPoursuivi.Rotation = ToPitch(pv);
             OBAtmos.Rotation = ToPitch(pv);
-            SphericVector3 atheta = new SphericVector3(1, PosVille.Phy, PosVille.Theta);
-            Vector3 o1 = theta;
-            Vector3 o2 = atheta;
-            float tmp = 0;
+            Vector3 vVille = new SphericVector3(1, PosVille.Phy, PosVille.Theta);
             // The dot product of two unit vectors is the cosine of the angle between them.
             // Rounding can push it slightly above 1, where Acos returns NaN.
-            tmp = o1.X * o2.X + o1.Y * o2.Y + o1.Z * o2.Z;
-            float r = (float)Math.Acos(tmp);
+            float fCos = vPointeur.X * vVille.X + vPointeur.Y * vVille.Y + vPointeur.Z * vVille.Z;
+            float fAngle = (float)Math.Acos(fCos);
             // The arc angle times 6400 gives a distance in km on an Earth of radius 6400. Example:
             // a quarter turn, π/2, gives about 10053 km.
-            float distance = r * 6400;
+            float distance = fAngle * 6400;
             DestinationAffiche(ActVille.nom, ActVille.pays, (float)Math.Floor(distance));
             FlecheAffiche(Math.Floor(distance));
-            bool b = Scene.Render();
-            if (!b) Quitte();
+            if (!Scene.Render()) Quitte();
         }
 
         /// <summary>Affiche la direction de la ville sur le globe</summary>
@@ -660,56 +656,56 @@ namespace BioRescue.Jeux
             if (pdistance >= 7500)
             {
                 Scene.GetObject("fleche").Position.Z = 0;
-                int ideg = (int)Math.Floor((PV3DepartPoursuivant.AddAll(PV3Poursuivant).Phy * 180) / Math.PI);
-                int ideg2 = (int)Math.Floor((PosVille.Phy * 180) / Math.PI);
+                int iDegPointeur = (int)Math.Floor((PV3DepartPoursuivant.AddAll(PV3Poursuivant).Phy * 180) / Math.PI);
+                int iDegVille = (int)Math.Floor((PosVille.Phy * 180) / Math.PI);
                 double dLimite;
 
                 // C# % keeps the sign, so the value is folded into -180..180 afterwards.
-                ideg %= 360;
-                ideg2 %= 360;
-                if (ideg > 180) { ideg -= 360; }
-                if (ideg < -180) { ideg += 360; }
-                if (ideg2 > 180) { ideg2 -= 360; }
-                if (ideg2 < 0) //angle negatif
+                iDegPointeur %= 360;
+                iDegVille %= 360;
+                if (iDegPointeur > 180) { iDegPointeur -= 360; }
+                if (iDegPointeur < -180) { iDegPointeur += 360; }
+                if (iDegVille > 180) { iDegVille -= 360; }
+                if (iDegVille < 0) //angle negatif
                 {
-                    if ((ideg > 0 && ideg < 180 + ideg2) || (ideg < 0 && ideg > ideg2) || ideg == 0)//ville à l'Est
+                    if ((iDegPointeur > 0 && iDegPointeur < 180 + iDegVille) || (iDegPointeur < 0 && iDegPointeur > iDegVille) || iDegPointeur == 0)//ville à l'Est
                     {
-                        pdistance = ideg - RMMath.RadianToDegres(Math.PI / 2);
-                        dLimite = ideg;
+                        pdistance = iDegPointeur - RMMath.RadianToDegres(Math.PI / 2);
+                        dLimite = iDegPointeur;
                     }
                     else//ville à l'Ouest
                     {
-                        pdistance = ideg;
+                        pdistance = iDegPointeur;
                         dLimite = pdistance + RMMath.RadianToDegres(Math.PI / 2);
                     }
                 }
                 else //angle positif
                 {
-                    if ((ideg < 0 && ideg > -180 + ideg2) || (ideg > 0 && ideg < ideg2) || ideg == 0)//ville a l'Ouest
+                    if ((iDegPointeur < 0 && iDegPointeur > -180 + iDegVille) || (iDegPointeur > 0 && iDegPointeur < iDegVille) || iDegPointeur == 0)//ville a l'Ouest
                     {
-                        pdistance = ideg;
+                        pdistance = iDegPointeur;
                         dLimite = pdistance + RMMath.RadianToDegres(Math.PI / 2);
                     }
                     else//ville à l'Est
                     {
-                        pdistance = ideg - RMMath.RadianToDegres(Math.PI / 2);
-                        dLimite = ideg;
+                        pdistance = iDegPointeur - RMMath.RadianToDegres(Math.PI / 2);
+                        dLimite = iDegPointeur;
                     }
                 }
-                bool bplus = false;
-                bool bplus2 = false;
-                float ivalrot = 0;
-                float ivalrot2 = 0;
+                bool bTrouveLatitude = false;
+                bool bTrouveMeridien = false;
+                float fRotationLatitude = 0;
+                float fRotationMeridien = 0;
 
-                SphericVector3 sv1 = PV3DepartPoursuivant.AddAll(PV3Poursuivant);
-                sv1.R = 1.0f;
-                SphericVector3 sv2 = new SphericVector3();
-                sv2.R = 1.0f;
-                SphericVector3 sv3 = new SphericVector3();
-                sv3.R = 1.0f;
+                SphericVector3 svPointeur = PV3DepartPoursuivant.AddAll(PV3Poursuivant);
+                svPointeur.R = 1.0f;
+                SphericVector3 svAvant = new SphericVector3();
+                svAvant.R = 1.0f;
+                SphericVector3 svApres = new SphericVector3();
+                svApres.R = 1.0f;
 
-                sv2.Theta = PosVille.Theta;
-                sv3.Theta = PosVille.Theta;
+                svAvant.Theta = PosVille.Theta;
+                svApres.Theta = PosVille.Theta;
 
                 // Steps along the city's latitude in 0.5° increments. The two neighbouring points
                 // on either side detect where the distance crosses 7500 km; the first crossing
@@ -717,78 +713,68 @@ namespace BioRescue.Jeux
                 for (double i = pdistance; i <= dLimite; i = i + 0.5)
                 {
 
-                    sv1.R = 1.0f;
-                    sv2.Phy = (float)RMMath.DegresToRadian(i - 0.5);
-                    sv3.Phy = (float)RMMath.DegresToRadian(i + 0.5);
-                    Vector3 o1 = sv1;
-                    Vector3 o2 = sv2;
-                    Vector3 o3 = sv3;
-                    float tmp = 0;
-                    float tmp2 = 0;
-                    float tmp3 = 0;
-                    tmp2 = o1.X * o2.X + o1.Y * o2.Y + o1.Z * o2.Z;
-                    tmp3 = o1.X * o3.X + o1.Y * o3.Y + o1.Z * o3.Z;
-                    tmp = (float)Math.Acos(tmp2);
-                    float tmp4 = (float)Math.Acos(tmp3);
-                    float r1 = tmp * 6400;
-                    float r2 = tmp4 * 6400;
-                    if ((r1 >= 7500 && r2 <= 7500) ||
-                        (r2 >= 7500 && r1 <= 7500 && !bplus))
+                    svPointeur.R = 1.0f;
+                    svAvant.Phy = (float)RMMath.DegresToRadian(i - 0.5);
+                    svApres.Phy = (float)RMMath.DegresToRadian(i + 0.5);
+                    Vector3 vPointeur = svPointeur;
+                    Vector3 vAvant = svAvant;
+                    Vector3 vApres = svApres;
+                    float fCosAvant = vPointeur.X * vAvant.X + vPointeur.Y * vAvant.Y + vPointeur.Z * vAvant.Z;
+                    float fCosApres = vPointeur.X * vApres.X + vPointeur.Y * vApres.Y + vPointeur.Z * vApres.Z;
+                    float fDistanceAvant = (float)Math.Acos(fCosAvant) * 6400;
+                    float fDistanceApres = (float)Math.Acos(fCosApres) * 6400;
+                    if ((fDistanceAvant >= 7500 && fDistanceApres <= 7500) ||
+                        (fDistanceApres >= 7500 && fDistanceAvant <= 7500 && !bTrouveLatitude))
                     {
-                        ivalrot = (float)RMMath.DegresToRadian(i);
-                        bplus = true;
+                        fRotationLatitude = (float)RMMath.DegresToRadian(i);
+                        bTrouveLatitude = true;
                     }
                 }
-                if (sv1.Theta < PosVille.Theta)
+                if (svPointeur.Theta < PosVille.Theta)
                 {
-                    pdistance = RMMath.RadianToDegres(sv1.Theta);
+                    pdistance = RMMath.RadianToDegres(svPointeur.Theta);
                     dLimite = RMMath.RadianToDegres(Math.PI / 2);
                 }
                 else
                 {
-                    dLimite = RMMath.RadianToDegres(sv1.Theta);
+                    dLimite = RMMath.RadianToDegres(svPointeur.Theta);
                     pdistance = -RMMath.RadianToDegres(Math.PI / 2);
                 }
 
-                sv2.Phy = PosVille.Phy;
-                sv3.Phy = PosVille.Phy;
+                svAvant.Phy = PosVille.Phy;
+                svApres.Phy = PosVille.Phy;
                 // Second search, along the city's meridian between the pointer's latitude and a
                 // pole. It is used only when the latitude search found no crossing.
                 for (double i = pdistance; i <= dLimite; i = i + 0.5)
                 {
-                    sv2.Theta = (float)RMMath.DegresToRadian(i - 0.5);
-                    sv3.Theta = (float)RMMath.DegresToRadian(i + 0.5);
-                    Vector3 o1 = sv1;
-                    Vector3 o2 = sv2;
-                    Vector3 o3 = sv3;
-                    float tmp = 0;
-                    float tmp2 = 0;
-                    float tmp3 = 0;
-                    tmp2 = o1.X * o2.X + o1.Y * o2.Y + o1.Z * o2.Z;
-                    tmp3 = o1.X * o3.X + o1.Y * o3.Y + o1.Z * o3.Z;
-                    tmp = (float)Math.Acos(tmp2);
-                    float tmp4 = (float)Math.Acos(tmp3);
-                    float r1 = tmp * 6400;
-                    float r2 = tmp4 * 6400;
-                    if ((r1 >= 7500 && r2 <= 7500) ||
-                        (r2 >= 7500 && r1 <= 7500 && !bplus2))
+                    svAvant.Theta = (float)RMMath.DegresToRadian(i - 0.5);
+                    svApres.Theta = (float)RMMath.DegresToRadian(i + 0.5);
+                    Vector3 vPointeur = svPointeur;
+                    Vector3 vAvant = svAvant;
+                    Vector3 vApres = svApres;
+                    float fCosAvant = vPointeur.X * vAvant.X + vPointeur.Y * vAvant.Y + vPointeur.Z * vAvant.Z;
+                    float fCosApres = vPointeur.X * vApres.X + vPointeur.Y * vApres.Y + vPointeur.Z * vApres.Z;
+                    float fDistanceAvant = (float)Math.Acos(fCosAvant) * 6400;
+                    float fDistanceApres = (float)Math.Acos(fCosApres) * 6400;
+                    if ((fDistanceAvant >= 7500 && fDistanceApres <= 7500) ||
+                        (fDistanceApres >= 7500 && fDistanceAvant <= 7500 && !bTrouveMeridien))
                     {
-                        ivalrot2 = (float)RMMath.DegresToRadian(i);
-                        bplus2 = true;
+                        fRotationMeridien = (float)RMMath.DegresToRadian(i);
+                        bTrouveMeridien = true;
                     }
                 }
 
-                if (bplus)
+                if (bTrouveLatitude)
                 {
-                    Scene.GetObject("fleche").Rotation.Y = ivalrot;
+                    Scene.GetObject("fleche").Rotation.Y = fRotationLatitude;
                     Scene.GetObject("fleche").Rotation.Z = PosVille.Theta;
                 }
                 else
                 {
-                    if (bplus2)
+                    if (bTrouveMeridien)
                     {
                         Scene.GetObject("fleche").Rotation.Y = PosVille.Phy;
-                        Scene.GetObject("fleche").Rotation.Z = ivalrot2;
+                        Scene.GetObject("fleche").Rotation.Z = fRotationMeridien;
                     }
                     else
                         Scene.GetObject("fleche").Position.Z = -100;
@@ -1073,37 +1059,37 @@ namespace BioRescue.Jeux
         } //end DistanceSurGlobe()            
 
         /// <summary>convertion SphericVector3->Vector3 pour l'orientation du pitch</summary>
-        /// <param name="operand1"> Vecteur Radial</param>
-        private Vector3 ToPitch(SphericVector3 operand1)
+        /// <param name="svPosition"> Vecteur Radial</param>
+        private Vector3 ToPitch(SphericVector3 svPosition)
         {
             Vector3 val;
-            val.X = operand1.Theta;
-            val.Y = operand1.Phy;
+            val.X = svPosition.Theta;
+            val.Y = svPosition.Phy;
             val.Z = 0;
             return val;
         }
 
-        /// <param name="o1">L'angle à regrouper</param>
-        /// <param name="o2">Le modulo, en mode normal: 360</param>
+        /// <param name="iAngle">L'angle à regrouper</param>
+        /// <param name="iModulo">Le modulo, en mode normal: 360</param>
         /// <returns>Un recalcule de l'angle</returns>
-        private int AngleModulo(int o1, int o2)
+        private int AngleModulo(int iAngle, int iModulo)
         {
-            // Shifts negative angles up by whole turns before %, so the result is in 0..o2-1.
+            // Shifts negative angles up by whole turns before %, so the result is in 0..iModulo-1.
             // Example: -450 with 360 gives coef 2, and (-450+720)%360 = 270.
-            int coef = o1 / o2;
+            int coef = iAngle / iModulo;
             if (coef <= 0)
                 coef = -coef + 1;
             else
                 coef = 0;
-            return (o1 + coef * o2) % o2;
+            return (iAngle + coef * iModulo) % iModulo;
         }
 
-        private string StringCoordonee(int c1, int c2, SphericVector3 operand1)
+        private string StringCoordonee(int iDecalageLongitude, int iDecalageLatitude, SphericVector3 svPosition)
         {
             string xs;
             string ys;
-            int x = (int)Math.Floor((operand1.Phy * 180) / Math.PI) + c1;
-            int y = (int)Math.Floor((operand1.Theta * 180) / Math.PI) + c2;
+            int x = (int)Math.Floor((svPosition.Phy * 180) / Math.PI) + iDecalageLongitude;
+            int y = (int)Math.Floor((svPosition.Theta * 180) / Math.PI) + iDecalageLatitude;
             x = AngleModulo(x, 360);
             if (x > 180)
             {
