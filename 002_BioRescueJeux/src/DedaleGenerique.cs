@@ -378,9 +378,9 @@ namespace BioRescue.Jeux
                     Scene.Camera.Position.X = 2.5f * iDimentionX;
                     Scene.Camera.Position.Z = 2.5f * iDimentionY;
                     Scene.Camera.Position.Y = 1.5f;
-                    Scene.Camera.Rotation.X = (float)0.0;
-                    Scene.Camera.Rotation.Y = (float)0.0;
-                    Scene.Camera.Rotation.Z = (float)0.0;
+                    Scene.Camera.Rotation.X = 0.0f;
+                    Scene.Camera.Rotation.Y = 0.0f;
+                    Scene.Camera.Rotation.Z = 0.0f;
                     break;
 
                 case 1:
@@ -406,8 +406,8 @@ namespace BioRescue.Jeux
             }
 
             //Regle la cellule de depart
-            celEnCours = this.labyrinthe[(int)System.Math.Floor((double)(iDimentionX / 2)),
-                (int)System.Math.Floor((double)(iDimentionY / 2))];
+            celEnCours = this.labyrinthe[iDimentionX / 2,
+                iDimentionY / 2];
             //Positionne l'avatar au centre de la cellule de depart
             v3Mouvement = new Vector3(2.5f * iDimentionX, 1.5f, 2.5f * iDimentionY);
             //Tick du début du jeu
@@ -609,16 +609,16 @@ namespace BioRescue.Jeux
                             // Forward motion follows the camera yaw: sin for X and cos for Z, so a
                             // yaw of 0 moves along +Z.
                             v3Mouvement.X += v2.Y * fCoefSpeedUp * (System.Environment.TickCount - iTickDeplace) / 1000.0f *
-                                (float)System.Math.Sin((double)Scene.Camera.Rotation.Y);
+                                (float)System.Math.Sin(Scene.Camera.Rotation.Y);
                             v3Mouvement.Z += v2.Y * fCoefSpeedUp * (System.Environment.TickCount - iTickDeplace) / 1000.0f *
-                                (float)System.Math.Cos((double)Scene.Camera.Rotation.Y);
+                                (float)System.Math.Cos(Scene.Camera.Rotation.Y);
                         }
                         else
                         {
                             v3Mouvement.X += v2.Y * fCoefSpeedDown * (System.Environment.TickCount - iTickDeplace) / 1000.0f *
-                                (float)System.Math.Sin((double)Scene.Camera.Rotation.Y);
+                                (float)System.Math.Sin(Scene.Camera.Rotation.Y);
                             v3Mouvement.Z += v2.Y * fCoefSpeedDown * (System.Environment.TickCount - iTickDeplace) / 1000.0f *
-                                (float)System.Math.Cos((double)Scene.Camera.Rotation.Y);
+                                (float)System.Math.Cos(Scene.Camera.Rotation.Y);
                         }
                     }
 
@@ -655,8 +655,8 @@ namespace BioRescue.Jeux
 
             // Target cell of the proposed position: X 12.3 gives cell 2, and any negative
             // coordinate gives -1. These indices are clamped below before the grid is read.
-            int iX = (int)System.Math.Floor((double)(v3Mouvement.X / 5));
-            int iY = (int)System.Math.Floor((double)(v3Mouvement.Z / 5));
+            int iX = (int)System.Math.Floor((v3Mouvement.X / 5));
+            int iY = (int)System.Math.Floor((v3Mouvement.Z / 5));
             // A move of more than one cell stops in the middle of the next cell, so that each wall
             // on the way is checked; the rest of the move is left to the following frames.
             if (System.Math.Abs(iX - celEnCours.X) > 1)
@@ -679,13 +679,13 @@ namespace BioRescue.Jeux
                     // The current cell comes from the position drawn last frame, before this
                     // frame's move, so an exit only counts when the avatar was already in the
                     // border cell next to it.
-                    iXcelEnCours = (int)System.Math.Floor((double)(Scene.Camera.Position.X / 5));
-                    iYcelEnCours = (int)System.Math.Floor((double)(Scene.Camera.Position.Z / 5));
+                    iXcelEnCours = (int)System.Math.Floor((Scene.Camera.Position.X / 5));
+                    iYcelEnCours = (int)System.Math.Floor((Scene.Camera.Position.Z / 5));
                     break;
                 case 1:
                 case 2:
-                    iXcelEnCours = (int)System.Math.Floor((double)(Scene.GetObject("Cible").Position.X / 5));
-                    iYcelEnCours = (int)System.Math.Floor((double)(Scene.GetObject("Cible").Position.Z / 5));
+                    iXcelEnCours = (int)System.Math.Floor((Scene.GetObject("Cible").Position.X / 5));
+                    iYcelEnCours = (int)System.Math.Floor((Scene.GetObject("Cible").Position.Z / 5));
                     break;
 
 
@@ -703,15 +703,15 @@ namespace BioRescue.Jeux
                     // A new maze has been built, so the avatar and its current cell go back to the
                     // centre. The target indices are reset too, so the wall checks below see no
                     // movement.
-                    this.celEnCours = this.labyrinthe[(int)System.Math.Floor((double)(iDimentionX / 2)), (int)System.Math.Floor((double)(iDimentionY / 2))];
+                    this.celEnCours = this.labyrinthe[iDimentionX / 2, iDimentionY / 2];
                     this.v3Mouvement = new Vector3(2.5f * iDimentionX, 1.5f, 2.5f * iDimentionY);
-                    iX = (int)System.Math.Floor((double)(iDimentionX / 2));
-                    iY = (int)System.Math.Floor((double)(iDimentionY / 2));
+                    iX = iDimentionX / 2;
+                    iY = iDimentionY / 2;
                 }
                 else
                 {
                     v3Mouvement.X = 0.75f;
-                    iX = (int)System.Math.Floor((double)(v3Mouvement.X / 5));
+                    iX = (int)System.Math.Floor((v3Mouvement.X / 5));
                 }
             }
 
@@ -723,15 +723,15 @@ namespace BioRescue.Jeux
                 {
                     this.iScore++;
                     this.InterLabyrinthe();
-                    this.celEnCours = this.labyrinthe[(int)System.Math.Floor((double)(iDimentionX / 2)), (int)System.Math.Floor((double)(iDimentionY / 2))];
+                    this.celEnCours = this.labyrinthe[iDimentionX / 2, iDimentionY / 2];
                     this.v3Mouvement = new Vector3(2.5f * iDimentionX, 1.5f, 2.5f * iDimentionY);
-                    iX = (int)System.Math.Floor((double)(iDimentionX / 2));
-                    iY = (int)System.Math.Floor((double)(iDimentionY / 2));
+                    iX = iDimentionX / 2;
+                    iY = iDimentionY / 2;
                 }
                 else
                 {
                     v3Mouvement.Z = 0.75f;
-                    iY = (int)System.Math.Floor((double)(v3Mouvement.Z / 5));
+                    iY = (int)System.Math.Floor((v3Mouvement.Z / 5));
                 }
             }
 
@@ -744,10 +744,10 @@ namespace BioRescue.Jeux
                 {
                     this.iScore++;
                     this.InterLabyrinthe();
-                    this.celEnCours = this.labyrinthe[(int)System.Math.Floor((double)(iDimentionX / 2)), (int)System.Math.Floor((double)(iDimentionY / 2))];
+                    this.celEnCours = this.labyrinthe[iDimentionX / 2, iDimentionY / 2];
                     this.v3Mouvement = new Vector3(2.5f * iDimentionX, 1.5f, 2.5f * iDimentionY);
-                    iX = (int)System.Math.Floor((double)(iDimentionX / 2));
-                    iY = (int)System.Math.Floor((double)(iDimentionY / 2));
+                    iX = iDimentionX / 2;
+                    iY = iDimentionY / 2;
                 }
                 else
                 {
@@ -1098,8 +1098,8 @@ namespace BioRescue.Jeux
 
                     //Rotation de l'aiguille en fonction de l'angle de la camera
                     Vecteur2D vCam = new Vecteur2D(new PointF(Scene.Camera.Position.X, Scene.Camera.Position.Z),
-                        new PointF(Scene.Camera.Position.X + (float)System.Math.Sin((double)Scene.Camera.Rotation.Y),
-                        Scene.Camera.Position.Z + (float)System.Math.Cos((double)Scene.Camera.Rotation.Y)));
+                        new PointF(Scene.Camera.Position.X + (float)System.Math.Sin(Scene.Camera.Rotation.Y),
+                        Scene.Camera.Position.Z + (float)System.Math.Cos(Scene.Camera.Rotation.Y)));
                     Vecteur2D vSortie = new Vecteur2D(new PointF(Scene.Camera.Position.X, Scene.Camera.Position.Z),
                         new PointF(fXcelSortie, fYcelSortie));
 
@@ -1136,7 +1136,7 @@ namespace BioRescue.Jeux
             // which sums to 2500 and shows 50 Fps.
             if (fpsi == 50)
             {
-                fps = (float)System.Math.Floor((double)(fps / 50));
+                fps = (float)System.Math.Floor((fps / 50));
                 this.FpsAffiche(fps.ToString() + "Fps");
                 fpsi = 0;
                 fps = 0;
@@ -1228,8 +1228,8 @@ namespace BioRescue.Jeux
                             // Keyboard moves are fixed steps per frame and are not scaled by time,
                             // unlike the platform movement. They still go through the wall checks
                             // in Deplace.
-                            v3Mouvement.X += 0.33f * (float)System.Math.Sin((double)Scene.Camera.Rotation.Y);
-                            v3Mouvement.Z += 0.33f * (float)System.Math.Cos((double)Scene.Camera.Rotation.Y);
+                            v3Mouvement.X += 0.33f * (float)System.Math.Sin(Scene.Camera.Rotation.Y);
+                            v3Mouvement.Z += 0.33f * (float)System.Math.Cos(Scene.Camera.Rotation.Y);
                             break;
 
                         case 1:
@@ -1246,8 +1246,8 @@ namespace BioRescue.Jeux
                     switch (iMode)
                     {
                         case 0:
-                            v3Mouvement.X -= 0.33f * (float)System.Math.Sin((double)Scene.Camera.Rotation.Y);
-                            v3Mouvement.Z -= 0.33f * (float)System.Math.Cos((double)Scene.Camera.Rotation.Y);
+                            v3Mouvement.X -= 0.33f * (float)System.Math.Sin(Scene.Camera.Rotation.Y);
+                            v3Mouvement.Z -= 0.33f * (float)System.Math.Cos(Scene.Camera.Rotation.Y);
                             break;
 
                         case 1:
@@ -1707,8 +1707,8 @@ namespace BioRescue.Jeux
                         Scene.Camera.Position.Y = 5;
 
                         Scene.Camera.Rotation.X = (float)Math.PI / 4;
-                        Scene.Camera.Rotation.Y = (float)0.0;
-                        Scene.Camera.Rotation.Z = (float)0.0;
+                        Scene.Camera.Rotation.Y = 0.0f;
+                        Scene.Camera.Rotation.Z = 0.0f;
 
                         // The first-person camera glides forward along Z, tilted down at pi/4,
                         // over the new maze.
@@ -1728,8 +1728,8 @@ namespace BioRescue.Jeux
 
 
                         Scene.Camera.Position.X = 2.5f * iDimentionX;
-                        Scene.Camera.Rotation.Y = (float)0.0;
-                        Scene.Camera.Rotation.Z = (float)0.0;
+                        Scene.Camera.Rotation.Y = 0.0f;
+                        Scene.Camera.Rotation.Z = 0.0f;
                         Scene.Camera.Position.Z = 2.5f * iDimentionY * (Environment.TickCount - iTickDepart) / 5000;
 
                         // The overhead camera pitches from level to straight down and rises from 5
@@ -1766,9 +1766,9 @@ namespace BioRescue.Jeux
                     Scene.Camera.Position.Z = 2.5f * iDimentionY;
                     Scene.Camera.Position.Y = 1.5f;
 
-                    Scene.Camera.Rotation.X = (float)0.0;
-                    Scene.Camera.Rotation.Y = (float)0.0;
-                    Scene.Camera.Rotation.Z = (float)0.0;
+                    Scene.Camera.Rotation.X = 0.0f;
+                    Scene.Camera.Rotation.Y = 0.0f;
+                    Scene.Camera.Rotation.Z = 0.0f;
 
                     break;
 

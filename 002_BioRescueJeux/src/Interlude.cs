@@ -434,7 +434,7 @@ namespace BioRescue.Jeux
                 fps = (float)Math.Floor(fps / 50);
                 ilastfps = (int)fps;
                 fpsi = 0;
-                fps = (float)0;
+                fps = 0;
             }
 
             // Once an average exists, the measured delta is replaced by 1000/fps. Example: 40 fps

@@ -657,7 +657,7 @@ namespace BioRescue.Jeux
             // Calcul de la moyenne des fps
             if (this.ideltaT > 0)
             {
-                fps += 1000f / (float)this.ideltaT;
+                fps += 1000f / this.ideltaT;
                 fpsi++;
             }
 
@@ -790,7 +790,7 @@ namespace BioRescue.Jeux
             // The platform Y axis is reversed so that the screen Y axis points the other way.
             coord.Y = -(pos.Y - this.fCentreDeReferenceY);
 
-            float deci;
+            float fDistance;
 
             // Each side uses its own limit: a shift equal to EnvEst maps to 3.5 units, so with
             // EnvEst = 2 a shift of 1 gives 1.75.
@@ -838,11 +838,11 @@ namespace BioRescue.Jeux
             }
             // The offset is normalised so that the cursor moves exactly Speed per call; a zero
             // offset gives no move and avoids dividing by zero.
-            deci = (float)Math.Sqrt(coord2.X * coord2.X + coord2.Y * coord2.Y);
-            if (deci > 0)
+            fDistance = (float)Math.Sqrt(coord2.X * coord2.X + coord2.Y * coord2.Y);
+            if (fDistance > 0)
             {
-                coord2.X = Speed * ((coord2.X) / deci);
-                coord2.Y = Speed * ((coord2.Y) / deci);
+                coord2.X = Speed * ((coord2.X) / fDistance);
+                coord2.Y = Speed * ((coord2.Y) / fDistance);
             }
             else
             {
@@ -851,7 +851,7 @@ namespace BioRescue.Jeux
             }
 
             // Within one step of the target, the cursor jumps onto it instead of going past it.
-            if (deci > Speed)
+            if (fDistance > Speed)
             {
                 depl.X = PFPoursuivant.X + coord2.X;
                 depl.Y = PFPoursuivant.Y + coord2.Y;
@@ -966,8 +966,8 @@ namespace BioRescue.Jeux
             
             PointF pos;
             
-            int at = rdm2.Next(0, 7);
-            this.girandom = at;
+            int iPlace = rdm2.Next(0, 7);
+            this.girandom = iPlace;
 
             this.alLettres.Clear();
             this.letens.Clear();
@@ -979,8 +979,8 @@ namespace BioRescue.Jeux
                 Scene.GetObject("L" + i).Position.Z = -5f;
             }
 
-            pos = listepoints[at % nbLettres];
-            at++;
+            pos = listepoints[iPlace % nbLettres];
+            iPlace++;
             alLettres.Add(pos);
             // Letter number counted from 'A' = 1, which matches the L1 to L26 object names.
             int let = this.cjocker - 64;
@@ -1007,8 +1007,8 @@ namespace BioRescue.Jeux
 
                 this.letens.Add(let);
 
-                pos = listepoints[at % nbLettres];
-                at++;
+                pos = listepoints[iPlace % nbLettres];
+                iPlace++;
                 alLettres.Add(pos);
 
                 Scene.GetObject("L" + let).Position.Z = 5.25f;

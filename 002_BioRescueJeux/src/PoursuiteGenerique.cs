@@ -417,7 +417,7 @@ namespace BioRescue.Jeux
 				RMObject scaleBar = Scene.GetObject("progbar");
 				if (scaleBar != null)
 				{
-					scaleBar.Scaling.X = 0.089f * (float)i / (float)nb;
+					scaleBar.Scaling.X = 0.089f * i / nb;
 					scaleBar.Position.Y = -0.005f;
 				}
 			}
@@ -569,8 +569,8 @@ namespace BioRescue.Jeux
 			{
 				fv =  System.Math.Min(1,fAccMax * ideltaT/fLongueurVecteur);
 			}
-			PFVitesse.X = (float)(PFVitesse.X + fv * VecteurPlus.X);
-			PFVitesse.Y = (float)(PFVitesse.Y + fv * VecteurPlus.Y);
+			PFVitesse.X = PFVitesse.X + fv * VecteurPlus.X;
+			PFVitesse.Y = PFVitesse.Y + fv * VecteurPlus.Y;
 			fNorme = (float)System.Math.Sqrt(PFVitesse.X * PFVitesse.X + PFVitesse.Y * PFVitesse.Y);
 			PFPoursuivant.X = (PFPoursuivant.X + PFVitesse.X * ideltaT);
 			PFPoursuivant.Y = (PFPoursuivant.Y + PFVitesse.Y * ideltaT);
@@ -587,11 +587,11 @@ namespace BioRescue.Jeux
 			float	ifacteur;
 			
 			ifacteur= 200;
-			VRPoursuivant.X = (float)0;
-			VRPoursuivant.Z = (float)-ifacteur*PFVitesse.Y * (float)(Math.PI)/20;
+			VRPoursuivant.X = 0;
+			VRPoursuivant.Z = -ifacteur*PFVitesse.Y * (float)(Math.PI)/20;
 			if (PFVitesse.Y != 0)
 			{
-				VRPoursuivant.X = (float)ifacteur*(float)System.Math.Atan(PFVitesse.X/System.Math.Abs(PFVitesse.Y))/((10/fNorme));
+				VRPoursuivant.X = ifacteur*(float)System.Math.Atan(PFVitesse.X/System.Math.Abs(PFVitesse.Y))/((10/fNorme));
 			}
 			else
 			{
@@ -625,8 +625,8 @@ namespace BioRescue.Jeux
 			{
 				frapport = System.Math.Min(1,fAccMax * ideltaT/fLongueurVecteur);
 			}
-			PFVitesseCible.X = (float)(PFVitesseCible.X + frapport * VecteurPlus.X);
-			PFVitesseCible.Y = (float)(PFVitesseCible.Y + frapport * VecteurPlus.Y);
+			PFVitesseCible.X = PFVitesseCible.X + frapport * VecteurPlus.X;
+			PFVitesseCible.Y = PFVitesseCible.Y + frapport * VecteurPlus.Y;
 			fNorme = (float)System.Math.Sqrt(PFVitesseCible.X * PFVitesseCible.X + PFVitesseCible.Y * PFVitesseCible.Y);
 			PFPoursuivi.X = (PFPoursuivi.X + PFVitesseCible.X * ideltaT);
 			PFPoursuivi.Y = (PFPoursuivi.Y + PFVitesseCible.Y * ideltaT);
@@ -667,11 +667,11 @@ namespace BioRescue.Jeux
 			}
 
 			int ifacteur = 200;
-			VRPoursuivi.X = (float)0;
-			VRPoursuivi.Z = (float)-ifacteur*PFVitesseCible.Y * (float)(Math.PI)/20;
+			VRPoursuivi.X = 0;
+			VRPoursuivi.Z = -ifacteur*PFVitesseCible.Y * (float)(Math.PI)/20;
 			if (PFVitesseCible.Y != 0)
 			{
-				VRPoursuivi.X = (float)ifacteur*(float)System.Math.Atan(PFVitesseCible.X/System.Math.Abs(PFVitesseCible.Y))/((10/fNorme));
+				VRPoursuivi.X = ifacteur*(float)System.Math.Atan(PFVitesseCible.X/System.Math.Abs(PFVitesseCible.Y))/((10/fNorme));
 			}
 			else
 			{

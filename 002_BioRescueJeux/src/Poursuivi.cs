@@ -465,7 +465,7 @@ namespace BioRescue.Jeux
             int dt, ActualTime;
             PointF diffA = new PointF(0, 0);
             PointF ptfPPoursuivant = new PointF(0, 0);
-            float ang = 0;
+            float fNorme = 0;
 
             //Calcul le delta avec le compteur
             ActualTime = Environment.TickCount;
@@ -485,12 +485,12 @@ namespace BioRescue.Jeux
             // The factor 200 then the division renormalise the speed to length fVmax/200 per ms
             // whatever the input size, so acceleration only changes the heading. Example: fVmax
             // 0.5 gives 0.0025 units/ms, 2.5 units per second.
-            ang = 200 * (float)Math.Sqrt(PFVitesse.X * PFVitesse.X + PFVitesse.Y * PFVitesse.Y);
+            fNorme = 200 * (float)Math.Sqrt(PFVitesse.X * PFVitesse.X + PFVitesse.Y * PFVitesse.Y);
 
-            if (ang != 0)
+            if (fNorme != 0)
             {
-                PFVitesse.X = fVmax * PFVitesse.X / ang;
-                PFVitesse.Y = fVmax * PFVitesse.Y / ang;
+                PFVitesse.X = fVmax * PFVitesse.X / fNorme;
+                PFVitesse.Y = fVmax * PFVitesse.Y / fNorme;
             }
 
             ptfPPoursuivant.X = PFPoursuivant.X;
@@ -503,20 +503,20 @@ namespace BioRescue.Jeux
             VecteurAbs.Y = PFPoursuivant.Y + VecteurA.Y;
             bchgdir = false;
 
-            ang = (float)Math.Sqrt((VecteurAbs.X * VecteurAbs.X) + (VecteurAbs.Y * VecteurAbs.Y));
+            fNorme = (float)Math.Sqrt((VecteurAbs.X * VecteurAbs.X) + (VecteurAbs.Y * VecteurAbs.Y));
 
-            if (ang > 36)////Cercage
+            if (fNorme > 36)////Cercage
             {
                 bchgdir = true;
             }
 
             // Positions are kept within a radius of 36 around the origin; past it the point is
             // scaled back onto the circle, keeping its direction.
-            ang = (float)Math.Sqrt(PFPoursuivant.X * PFPoursuivant.X + PFPoursuivant.Y * PFPoursuivant.Y);
-            if (ang > 36)
+            fNorme = (float)Math.Sqrt(PFPoursuivant.X * PFPoursuivant.X + PFPoursuivant.Y * PFPoursuivant.Y);
+            if (fNorme > 36)
             {
-                PFPoursuivant.X = PFPoursuivant.X * 36 / ang;
-                PFPoursuivant.Y = PFPoursuivant.Y * 36 / ang;
+                PFPoursuivant.X = PFPoursuivant.X * 36 / fNorme;
+                PFPoursuivant.Y = PFPoursuivant.Y * 36 / fNorme;
             }
 
             diffA.X = PFPoursuivant.X - ptfPPoursuivant.X;
@@ -535,7 +535,7 @@ namespace BioRescue.Jeux
             // Variables locales
             PointF VecteurAbs = new PointF(0, 0);
             int dt, ActualTime;
-            float ang = 0;
+            float fNorme = 0;
             PointF diffA = new PointF(0, 0);
             PointF PFPPoursuivant = new PointF(0, 0);
 
@@ -575,12 +575,12 @@ namespace BioRescue.Jeux
             // Same renormalisation as the pursuer but with 400: the boat always moves at
             // fVmaxCible/400 per ms and the force plate only turns it. A zero velocity stays zero,
             // because the ang != 0 test skips the division.
-            ang = 400 * (float)Math.Sqrt((PFVitesseCible.X * PFVitesseCible.X) + (PFVitesseCible.Y * PFVitesseCible.Y));
+            fNorme = 400 * (float)Math.Sqrt((PFVitesseCible.X * PFVitesseCible.X) + (PFVitesseCible.Y * PFVitesseCible.Y));
 
-            if (ang != 0)
+            if (fNorme != 0)
             {
-                PFVitesseCible.X = fVmaxCible * PFVitesseCible.X / ang;
-                PFVitesseCible.Y = fVmaxCible * PFVitesseCible.Y / ang;
+                PFVitesseCible.X = fVmaxCible * PFVitesseCible.X / fNorme;
+                PFVitesseCible.Y = fVmaxCible * PFVitesseCible.Y / fNorme;
             }
 
             PFPPoursuivant.X = PFPoursuivi.X;
@@ -588,11 +588,11 @@ namespace BioRescue.Jeux
             PFPoursuivi.X = PFPoursuivi.X + PFVitesseCible.X * dt;
             PFPoursuivi.Y = PFPoursuivi.Y + PFVitesseCible.Y * dt;
 
-            ang = (float)Math.Sqrt(PFPoursuivi.X * PFPoursuivi.X + PFPoursuivi.Y * PFPoursuivi.Y);
-            if (ang > 36)
+            fNorme = (float)Math.Sqrt(PFPoursuivi.X * PFPoursuivi.X + PFPoursuivi.Y * PFPoursuivi.Y);
+            if (fNorme > 36)
             {
-                PFPoursuivi.X = PFPoursuivi.X * 36 / ang;
-                PFPoursuivi.Y = PFPoursuivi.Y * 36 / ang;
+                PFPoursuivi.X = PFPoursuivi.X * 36 / fNorme;
+                PFPoursuivi.Y = PFPoursuivi.Y * 36 / fNorme;
             }
 
             diffA.X = PFPoursuivi.X - PFPPoursuivant.X;
