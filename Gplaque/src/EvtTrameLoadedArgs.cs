@@ -145,7 +145,7 @@ public class EvtTrameLoadedArgs : EventArgs {
     public PointF CentreRelatif(PictureBox _pbox, int _iPlaqueLargeur) {
         // The centre is returned in PictureBox pixel coordinates; _iPlaqueLargeur must not be zero
         // or the division yields infinity or NaN.
-        PointF  ptTmp       = new PointF();
+        PointF  ptRelatif   = new PointF();
 
         int iWidth          = _pbox.Width;
         int iHeight         = _pbox.Height;
@@ -158,10 +158,10 @@ public class EvtTrameLoadedArgs : EventArgs {
 
         // Plate units are scaled into the square. With a plate width of 40 and a centre X of 10 in
         // a 300 px square, this gives 50 + 75 = 125 px.
-        ptTmp.X             = iDecalageX + iSquare*ptCentre.X/_iPlaqueLargeur;
-        ptTmp.Y             = iDecalageY + iSquare*ptCentre.Y/_iPlaqueLargeur;
+        ptRelatif.X         = iDecalageX + iSquare*ptCentre.X/_iPlaqueLargeur;
+        ptRelatif.Y         = iDecalageY + iSquare*ptCentre.Y/_iPlaqueLargeur;
 
-        return ptTmp;
+        return ptRelatif;
     }
   } // Fin class EvtTrameLoadedArgs
 } // Fin namespace Gplaque
