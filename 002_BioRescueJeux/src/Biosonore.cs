@@ -439,11 +439,11 @@ namespace BioRescue.Jeux
 			PointF p2=new PointF(0,0);
 			// The sector is picked at random. Cases 1 and 8 go north, 2 and 3 east, 4 and 5 south,
 			// 6 and 7 west, each leaning toward one neighbouring diagonal.
-			int rn=rmd.Next(1,8);
+			int iSecteur=rmd.Next(1,8);
 			vPosition.Y=0;
 
 			int compteur=0;
-			switch (rn)
+			switch (iSecteur)
 			{
 				case 1://Z
 					// The main coordinate is redrawn until it is at least the larger of the hit
@@ -680,19 +680,19 @@ namespace BioRescue.Jeux
 			vNorme.Y						= sosCible.rmObjet.Position.Z;
 			if ((vNorme.X>0)&&(vNorme.Y<0))
 			{
-				((RMObject)rmRepresentation).Rotation.Y=(float)-Math.Acos(vecOrientation.Length()/(vNorme.Length()));
+				rmRepresentation.Rotation.Y=(float)-Math.Acos(vecOrientation.Length()/(vNorme.Length()));
 			}
 			else if ((vNorme.X>0)&&(vNorme.Y>0))
 			{
-				((RMObject)rmRepresentation).Rotation.Y=(float)(Math.PI+Math.Acos(vecOrientation.Length()/(vNorme.Length())));
+				rmRepresentation.Rotation.Y=(float)(Math.PI+Math.Acos(vecOrientation.Length()/(vNorme.Length())));
 			}
 			else if ((vNorme.X<0)&&(vNorme.Y>0))
 			{
-				((RMObject)rmRepresentation).Rotation.Y=(float)-(Math.PI+Math.Acos(vecOrientation.Length()/(vNorme.Length())));
+				rmRepresentation.Rotation.Y=(float)-(Math.PI+Math.Acos(vecOrientation.Length()/(vNorme.Length())));
 			}
 			else if ((vNorme.X<0)&&(vNorme.Y<0))
 			{
-				((RMObject)rmRepresentation).Rotation.Y=(float)(Math.Acos(vecOrientation.Length()/(vNorme.Length())));
+				rmRepresentation.Rotation.Y=(float)(Math.Acos(vecOrientation.Length()/(vNorme.Length())));
 			}
 			
 			sosCible.rms3dScene.Move(sosCible.rmObjet.Position);
@@ -706,8 +706,8 @@ namespace BioRescue.Jeux
 			Scene.GetLight("Lum1").Light.XPosition	= Scene.GetObject("sol").Position.X;
 			Scene.GetLight("Lum1").Light.ZPosition	= Scene.GetObject("sol").Position.Z;
             
-			int iT2=Environment.TickCount;
-			ideltaT							= iT2-iRefTempsMvt;
+			int iMaintenant=Environment.TickCount;
+			ideltaT							= iMaintenant-iRefTempsMvt;
 			// Frames where the tick has not advanced are skipped to avoid dividing by zero. The
 			// displayed value is the floor of the mean of 50 instantaneous rates.
 			if ( ideltaT>0)
@@ -722,12 +722,12 @@ namespace BioRescue.Jeux
 				fpsi=0;
 				fps=0;
 			}
-			iRefTempsMvt = iT2;
+			iRefTempsMvt = iMaintenant;
 			// A hit uses an axis-aligned square, not a circle: half-side
 			// fDistanceVictoire*fEchelle around the target on X and Z. With 0.5 and fEchelle 0.5
 			// the representation must sit within 0.25 scene units on both axes. The bounds are
 			// strict.
-			if ((((RMObject)rmRepresentation).Position.X>sosCible.rmObjet.Position.X-fDistanceVictoire*fEchelle)&&(((RMObject)rmRepresentation).Position.X<sosCible.rmObjet.Position.X+fDistanceVictoire*fEchelle)&&(((RMObject)rmRepresentation).Position.Z>sosCible.rmObjet.Position.Z-fDistanceVictoire*fEchelle)&&(((RMObject)rmRepresentation).Position.Z<sosCible.rmObjet.Position.Z+fDistanceVictoire*fEchelle))
+			if ((rmRepresentation.Position.X>sosCible.rmObjet.Position.X-fDistanceVictoire*fEchelle)&&(rmRepresentation.Position.X<sosCible.rmObjet.Position.X+fDistanceVictoire*fEchelle)&&(rmRepresentation.Position.Z>sosCible.rmObjet.Position.Z-fDistanceVictoire*fEchelle)&&(rmRepresentation.Position.Z<sosCible.rmObjet.Position.Z+fDistanceVictoire*fEchelle))
 			{
 				return true;
 			}
@@ -809,10 +809,10 @@ namespace BioRescue.Jeux
 			sosCible.rms3dVictoire.Move(listener.Listener3D.Position);
 			sosCible.rms3dVictoire.Play(BufferPlayFlags.Default);
 
-			int p=Environment.TickCount;
+			int iDebut=Environment.TickCount;
 			// The pauses keep rendering and polling the keyboard, so Escape still works. They end
 			// early once bBoucle is false.
-			while ((p+pause>Environment.TickCount) && bBoucle)
+			while ((iDebut+pause>Environment.TickCount) && bBoucle)
 			{
 				ClavierEtat();
 				Scene.Render();
@@ -828,8 +828,8 @@ namespace BioRescue.Jeux
 			rms3dEchec.Move(listener.Listener3D.Position);
 			rms3dEchec.Play(BufferPlayFlags.Default);
 
-			int p=Environment.TickCount;
-			while (p+3000>Environment.TickCount && bBoucle)
+			int iDebut=Environment.TickCount;
+			while (iDebut+3000>Environment.TickCount && bBoucle)
 			{
 				ClavierEtat();
 				Scene.Render();
@@ -844,8 +844,8 @@ namespace BioRescue.Jeux
 			rms3dRegle.Move(listener.Listener3D.Position);
 			rms3dRegle.Play(BufferPlayFlags.Default);
 
-			int p=Environment.TickCount;
-			while (p+7000>Environment.TickCount && bBoucle)
+			int iDebut=Environment.TickCount;
+			while (iDebut+7000>Environment.TickCount && bBoucle)
 			{
 				ClavierEtat();
 				Scene.Render();
@@ -857,8 +857,8 @@ namespace BioRescue.Jeux
 			rms3dCalibre.Move(listener.Listener3D.Position);
 			rms3dCalibre.Play(BufferPlayFlags.Default);
 
-			int p=Environment.TickCount;
-			while (p+4000>Environment.TickCount && bBoucle)
+			int iDebut=Environment.TickCount;
+			while (iDebut+4000>Environment.TickCount && bBoucle)
 			{
 				ClavierEtat();
 				Scene.Render();
@@ -870,8 +870,8 @@ namespace BioRescue.Jeux
 			rms3dDebut.Move(listener.Listener3D.Position);
 			rms3dDebut.Play(BufferPlayFlags.Default);
 
-			int p=Environment.TickCount;
-			while (p+2000>Environment.TickCount && bBoucle)
+			int iDebut=Environment.TickCount;
+			while (iDebut+2000>Environment.TickCount && bBoucle)
 			{
 				ClavierEtat();
 				Scene.Render();
@@ -883,8 +883,8 @@ namespace BioRescue.Jeux
 			rms3dFin.Move(listener.Listener3D.Position);
 			rms3dFin.Play(BufferPlayFlags.Default);
 
-			int p=Environment.TickCount;
-			while (p+3000>Environment.TickCount && bBoucle)
+			int iDebut=Environment.TickCount;
+			while (iDebut+3000>Environment.TickCount && bBoucle)
 			{
 				ClavierEtat();
 				Scene.Render();
@@ -935,7 +935,7 @@ namespace BioRescue.Jeux
 			// Redraw the position up to 5 times while the current centre of pressure would already
 			// count as a hit at the new target. After 5 tries the last draw is kept even if it is
 			// already reached.
-			while ((((RMObject)rmRepresentation).Position.X>vPosSommet.X-fDistanceVictoire*fEchelle)&&(((RMObject)rmRepresentation).Position.X<vPosSommet.X+fDistanceVictoire*fEchelle)&&(((RMObject)rmRepresentation).Position.Z>vPosSommet.Z-fDistanceVictoire*fEchelle)&&(((RMObject)rmRepresentation).Position.Z<vPosSommet.Z+fDistanceVictoire*fEchelle)&&iNbTests<5)
+			while ((rmRepresentation.Position.X>vPosSommet.X-fDistanceVictoire*fEchelle)&&(rmRepresentation.Position.X<vPosSommet.X+fDistanceVictoire*fEchelle)&&(rmRepresentation.Position.Z>vPosSommet.Z-fDistanceVictoire*fEchelle)&&(rmRepresentation.Position.Z<vPosSommet.Z+fDistanceVictoire*fEchelle)&&iNbTests<5)
 			{
 				iNbTests++;
 				vPositionDepart = Positionne(fDistanceVictoire);

@@ -17,7 +17,7 @@ namespace BioRescue.Jeux
 		/// <summary>
 		/// Variant 0 of the Biosonore exercise.
 		/// </summary>
-		public new int Jouer(DescripteurDeJeu ddj_Parametres)
+		public int Jouer(DescripteurDeJeu ddj_Parametres)
 		{
 			return base.Jouer(ddj_Parametres, 0);
 		}

@@ -16,7 +16,7 @@ namespace BioRescue.Jeux
 		/// <summary>
 		/// Variant 2 of the Biosonore exercise.
 		/// </summary>
-		public new int Jouer(DescripteurDeJeu ddj_Parametres)
+		public int Jouer(DescripteurDeJeu ddj_Parametres)
 		{
 			return base.Jouer(ddj_Parametres, 2);
 		}

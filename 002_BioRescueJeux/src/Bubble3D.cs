@@ -854,7 +854,7 @@ namespace BioRescue.Jeux
         /// </summary>
         /// <param name="ddj_Parametres"></param>
         /// <returns></returns>
-        public new int Jouer(DescripteurDeJeu ddj_Parametres)
+        public int Jouer(DescripteurDeJeu ddj_Parametres)
         {
             // Runs the shared loop in the FPS_TRANSF reference mode with the side option off.
             return base.Jouer(ddj_Parametres, (int)ModeRepereParRapportAuPlan.FPS_TRANSF, false);

@@ -24,7 +24,7 @@ namespace BioRescue.Jeux
 		/// <summary>
 		/// Hides the base Jouer with new rather than overriding it.
 		/// </summary>
-		public new int Jouer( DescripteurDeJeu ddj_Parametres)
+		public int Jouer( DescripteurDeJeu ddj_Parametres)
 		{
 			// The third argument false is passed to the shared bubble game unchanged; only the
 			// exercise type distinguishes this variant, so the result is whatever the base game

@@ -25,7 +25,7 @@ namespace BioRescue.Jeux
 		/// </summary>
 		/// <param name="ddj_Parametres">Descripeur de jeu</param>
 		/// <returns>Renvoyer un code d'erreur</returns>
-		public new int Jouer( BioRescue.Structure.DescripteurDeJeu ddj_Parametres)
+		public int Jouer( BioRescue.Structure.DescripteurDeJeu ddj_Parametres)
 		{
 			// This differs from BubbleSimpleBas only in the second argument, 0 here. The settings
 			// are fixed and are not read from the descriptor.
@@ -52,7 +52,7 @@ namespace BioRescue.Jeux
 		/// </summary>
 		/// <param name="ddj_Parametres">Descripeur de jeu</param>
 		/// <returns>Renvoyer un code d'erreur</returns>
-		public new int Jouer( BioRescue.Structure.DescripteurDeJeu ddj_Parametres)
+		public int Jouer( BioRescue.Structure.DescripteurDeJeu ddj_Parametres)
 		{
 			// The value 3 is the only difference from BubbleSimple. The remaining arguments must
 			// stay in step with it.

@@ -20,7 +20,7 @@ namespace BioRescue.Jeux
         /// </summary>
         /// <param name="ddj_Parametres"></param>
         /// <returns></returns>
-        public new int Jouer(DescripteurDeJeu ddj_Parametres)
+        public int Jouer(DescripteurDeJeu ddj_Parametres)
         {
             // The true side flag is what separates this variant from Bubble3D, which passes false.
             return base.Jouer(ddj_Parametres, (int)ModeRepereParRapportAuPlan.TEXTE_BLEU, true);

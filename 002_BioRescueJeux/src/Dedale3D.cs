@@ -19,7 +19,7 @@ namespace BioRescue.Jeux
 		/// <summary>
 		/// Variant 0 of the labyrinth. DedaleSimpleMain uses 2.
 		/// </summary>
-		public new int Jouer(DescripteurDeJeu ddj_Parametres)
+		public int Jouer(DescripteurDeJeu ddj_Parametres)
 		{
 			return base.Jouer(ddj_Parametres, 0);
 		}

@@ -578,13 +578,13 @@ namespace BioRescue.Jeux
             //Variables de mouvement
             curpos = gp.TrameAcquerir().ptCentre;
 
-            Vector2 v2 = new Vector2();
+            Vector2 vEcart = new Vector2();
 
             // Offset of the current centre of pressure from the calibrated rest position.
-            v2.X = curpos.X - fCentreDeReferenceX;
-            v2.Y = curpos.Y - fCentreDeReferenceY;
+            vEcart.X = curpos.X - fCentreDeReferenceX;
+            vEcart.Y = curpos.Y - fCentreDeReferenceY;
             // Pour controler le bas et non pas la levée, on inverse Y !
-            v2.Y = -v2.Y;
+            vEcart.Y = -vEcart.Y;
 
             //***************************************
             //Mouvement en fonction de la position du CG
@@ -595,29 +595,29 @@ namespace BioRescue.Jeux
                 case 0:
                     // Dead zone: offsets smaller than fStable are ignored so natural body sway
                     // does not move the avatar.
-                    if (System.Math.Abs(v2.X) >= fStable)
+                    if (System.Math.Abs(vEcart.X) >= fStable)
                     {
-                        if (v2.X > 0)
-                            Scene.Camera.Rotation.Y += v2.X * fCoefSpeedRight * (System.Environment.TickCount - iTickDeplace) / 1000.0f;
+                        if (vEcart.X > 0)
+                            Scene.Camera.Rotation.Y += vEcart.X * fCoefSpeedRight * (System.Environment.TickCount - iTickDeplace) / 1000.0f;
                         else
-                            Scene.Camera.Rotation.Y += v2.X * fCoefSpeedLeft * (System.Environment.TickCount - iTickDeplace) / 1000.0f;
+                            Scene.Camera.Rotation.Y += vEcart.X * fCoefSpeedLeft * (System.Environment.TickCount - iTickDeplace) / 1000.0f;
                     }
-                    if (System.Math.Abs(v2.Y) >= fStable)
+                    if (System.Math.Abs(vEcart.Y) >= fStable)
                     {
-                        if (v2.Y > 0)
+                        if (vEcart.Y > 0)
                         {
                             // Forward motion follows the camera yaw: sin for X and cos for Z, so a
                             // yaw of 0 moves along +Z.
-                            v3Mouvement.X += v2.Y * fCoefSpeedUp * (System.Environment.TickCount - iTickDeplace) / 1000.0f *
+                            v3Mouvement.X += vEcart.Y * fCoefSpeedUp * (System.Environment.TickCount - iTickDeplace) / 1000.0f *
                                 (float)System.Math.Sin(Scene.Camera.Rotation.Y);
-                            v3Mouvement.Z += v2.Y * fCoefSpeedUp * (System.Environment.TickCount - iTickDeplace) / 1000.0f *
+                            v3Mouvement.Z += vEcart.Y * fCoefSpeedUp * (System.Environment.TickCount - iTickDeplace) / 1000.0f *
                                 (float)System.Math.Cos(Scene.Camera.Rotation.Y);
                         }
                         else
                         {
-                            v3Mouvement.X += v2.Y * fCoefSpeedDown * (System.Environment.TickCount - iTickDeplace) / 1000.0f *
+                            v3Mouvement.X += vEcart.Y * fCoefSpeedDown * (System.Environment.TickCount - iTickDeplace) / 1000.0f *
                                 (float)System.Math.Sin(Scene.Camera.Rotation.Y);
-                            v3Mouvement.Z += v2.Y * fCoefSpeedDown * (System.Environment.TickCount - iTickDeplace) / 1000.0f *
+                            v3Mouvement.Z += vEcart.Y * fCoefSpeedDown * (System.Environment.TickCount - iTickDeplace) / 1000.0f *
                                 (float)System.Math.Cos(Scene.Camera.Rotation.Y);
                         }
                     }
@@ -625,19 +625,19 @@ namespace BioRescue.Jeux
                     break;
 
                 case 1:
-                    if (System.Math.Abs(v2.X) >= fStable)
+                    if (System.Math.Abs(vEcart.X) >= fStable)
                     {
-                        if (v2.X > 0)
-                            v3Mouvement.X += v2.X * fCoefSpeedRight * (System.Environment.TickCount - iTickDeplace) / 1000.0f;
+                        if (vEcart.X > 0)
+                            v3Mouvement.X += vEcart.X * fCoefSpeedRight * (System.Environment.TickCount - iTickDeplace) / 1000.0f;
                         else
-                            v3Mouvement.X += v2.X * fCoefSpeedLeft * (System.Environment.TickCount - iTickDeplace) / 1000.0f;
+                            v3Mouvement.X += vEcart.X * fCoefSpeedLeft * (System.Environment.TickCount - iTickDeplace) / 1000.0f;
                     }
-                    if (System.Math.Abs(v2.Y) >= fStable)
+                    if (System.Math.Abs(vEcart.Y) >= fStable)
                     {
-                        if (v2.Y > 0)
-                            v3Mouvement.Z += v2.Y * fCoefSpeedUp * (System.Environment.TickCount - iTickDeplace) / 1000.0f;
+                        if (vEcart.Y > 0)
+                            v3Mouvement.Z += vEcart.Y * fCoefSpeedUp * (System.Environment.TickCount - iTickDeplace) / 1000.0f;
                         else
-                            v3Mouvement.Z += v2.Y * fCoefSpeedDown * (System.Environment.TickCount - iTickDeplace) / 1000.0f;
+                            v3Mouvement.Z += vEcart.Y * fCoefSpeedDown * (System.Environment.TickCount - iTickDeplace) / 1000.0f;
                     }
                     break;
 

@@ -17,7 +17,7 @@ namespace BioRescue.Jeux
         /// Hides the base Jouer. The version with argument 2 runs only when called through this
         /// type or IExercice.
         /// </summary>
-        public new int Jouer(DescripteurDeJeu ddj_Parametres)
+        public int Jouer(DescripteurDeJeu ddj_Parametres)
         {
             return base.Jouer(ddj_Parametres, 2);
         }

@@ -18,7 +18,7 @@ namespace BioRescue.Jeux
 		/// </summary>
 		/// <param name="ddj_Parametres">Descripeur de jeu</param>
 		/// <returns>Renvoyer un code d'erreur</returns>
-		public new int Jouer( BioRescue.Structure.DescripteurDeJeu ddj_Parametres)
+		public int Jouer( BioRescue.Structure.DescripteurDeJeu ddj_Parametres)
 		{
 			// The flag is always false for this exercise. Callers cannot change it through the
 			// descriptor.

@@ -584,23 +584,23 @@ namespace BioRescue.Jeux
 			if (PFPoursuivant.Y > 15)
 				PFPoursuivant.Y = 15;
 
-			float	ifacteur;
+			float	fFacteur;
 			
-			ifacteur= 200;
+			fFacteur= 200;
 			VRPoursuivant.X = 0;
-			VRPoursuivant.Z = -ifacteur*PFVitesse.Y * (float)(Math.PI)/20;
+			VRPoursuivant.Z = -fFacteur*PFVitesse.Y * (float)(Math.PI)/20;
 			if (PFVitesse.Y != 0)
 			{
-				VRPoursuivant.X = ifacteur*(float)System.Math.Atan(PFVitesse.X/System.Math.Abs(PFVitesse.Y))/((10/fNorme));
+				VRPoursuivant.X = fFacteur*(float)System.Math.Atan(PFVitesse.X/System.Math.Abs(PFVitesse.Y))/((10/fNorme));
 			}
 			else
 			{
 				if (PFVitesse.X != 0)
 				{
-					VRPoursuivant.X = (float)(Math.PI)*ifacteur/((20/fNorme))*PFVitesse.X/System.Math.Abs(PFVitesse.X);
+					VRPoursuivant.X = (float)(Math.PI)*fFacteur/((20/fNorme))*PFVitesse.X/System.Math.Abs(PFVitesse.X);
 				}
 			}
-			VRPoursuivant.Y = (float)(Math.PI/2) + ifacteur*PFVitesse.X*(float)(Math.PI)/20;
+			VRPoursuivant.Y = (float)(Math.PI/2) + fFacteur*PFVitesse.X*(float)(Math.PI)/20;
 		}
 
 		private void PoursuiviAvance(PointF Vecteur)
@@ -609,7 +609,6 @@ namespace BioRescue.Jeux
 			PointF VecteurPlus = new PointF(0,0);
 			PointF Vecteur2	= new PointF(0,0);
 			float fLongueurVecteur=0; 
-			float fv=0; 
 			float fNorme=0;
 
 			itickact = Environment.TickCount;
@@ -790,16 +789,16 @@ namespace BioRescue.Jeux
 			CentreCible.Y = CentreCible.Y * fVelocite * 6 / tfEnveloppe[iAngleIndex-1]; 
 
 			if (KeybMask[1])
-				CentreCible.X = (float)System.Math.Min(CentreCible.X ,- 0.1f*fVelocite/3);
+				CentreCible.X = System.Math.Min(CentreCible.X ,- 0.1f*fVelocite/3);
 
 			if (KeybMask[0])
-				CentreCible.X = (float)System.Math.Max(CentreCible.X , 0.1f*fVelocite/3);
+				CentreCible.X = System.Math.Max(CentreCible.X , 0.1f*fVelocite/3);
 
 			if (KeybMask[2])
-				CentreCible.Y = (float)System.Math.Max(CentreCible.Y , 0.1f*fVelocite/3);
+				CentreCible.Y = System.Math.Max(CentreCible.Y , 0.1f*fVelocite/3);
 
 			if (KeybMask[3])
-				CentreCible.Y = (float)System.Math.Min(CentreCible.Y ,- 0.1f*fVelocite/3);
+				CentreCible.Y = System.Math.Min(CentreCible.Y ,- 0.1f*fVelocite/3);
 			
 			if (bInversionY)
 				CentreCible.Y = -CentreCible.Y;

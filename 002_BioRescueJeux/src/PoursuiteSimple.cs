@@ -13,7 +13,7 @@ namespace BioRescue.Jeux
 		/// <summary>
 		/// Joue l'exercice passé en paramètres, en mode simple
 		/// </summary>
-		public new int Jouer( BioRescue.Structure.DescripteurDeJeu ddj_Parametres)
+		public int Jouer( BioRescue.Structure.DescripteurDeJeu ddj_Parametres)
 		{
 			return Jouer( ddj_Parametres, true);
 		}

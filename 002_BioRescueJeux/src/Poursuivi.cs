@@ -800,19 +800,19 @@ namespace BioRescue.Jeux
             // the plate; mask 0 is right, 1 left, 2 up, 3 down, as set in ClavierEtat.
             if (KeybMask[1] == true)
             {
-                ptVitesse.X = (float)Math.Min(ptVitesse.X, -0.01f * fManeuvreCible / 3);
+                ptVitesse.X = Math.Min(ptVitesse.X, -0.01f * fManeuvreCible / 3);
             }
             if (KeybMask[0] == true)
             {
-                ptVitesse.X = (float)Math.Max(ptVitesse.X, 0.01f * fManeuvreCible / 3);
+                ptVitesse.X = Math.Max(ptVitesse.X, 0.01f * fManeuvreCible / 3);
             }
             if (KeybMask[2] == true)
             {
-                ptVitesse.Y = (float)Math.Max(ptVitesse.Y, 0.01f * fManeuvreCible / 3);
+                ptVitesse.Y = Math.Max(ptVitesse.Y, 0.01f * fManeuvreCible / 3);
             }
             if (KeybMask[3] == true)
             {
-                ptVitesse.Y = (float)Math.Min(ptVitesse.Y, -0.01f * fManeuvreCible / 3);
+                ptVitesse.Y = Math.Min(ptVitesse.Y, -0.01f * fManeuvreCible / 3);
             }
 
             // While the boat is sinking the patient's input is ignored.

@@ -481,16 +481,16 @@ namespace BioRescue.Jeux
 			{	
 				// The gate centre is a random integer scaled by a random fraction. This keeps both
 				// flags inside ±24 for the chosen gap.
-				float fPosTmp = rmd.Next(-24+(int)(fEcartPaire/2),24-(int)(fEcartPaire/2))*(float)rmd.NextDouble();
+				float fCentrePaire = rmd.Next(-24+(int)(fEcartPaire/2),24-(int)(fEcartPaire/2))*(float)rmd.NextDouble();
 				this.OBdrapeaux[i].OBgauche = this.Scene.GetObject("drapeau").Clone("drapG"+i.ToString());
 				this.OBdrapeaux[i].OBdroite = this.Scene.GetObject("drapeau").Clone("drapD"+i.ToString());
 
 				this.OBdrapeaux[i].OBgauche.Position.Z = this.fDistDrapeaux*i;
-				this.OBdrapeaux[i].OBgauche.Position.X = fPosTmp-fEcartPaire/2;
+				this.OBdrapeaux[i].OBgauche.Position.X = fCentrePaire-fEcartPaire/2;
 				this.OBdrapeaux[i].OBgauche.Position.Y = 1-this.GetPosY(this.OBdrapeaux[i].OBgauche.Position.X, this.OBdrapeaux[i].OBgauche.Position.Z);
 
 				this.OBdrapeaux[i].OBdroite.Position.Z = this.fDistDrapeaux*i;
-				this.OBdrapeaux[i].OBdroite.Position.X = fPosTmp+fEcartPaire/2;
+				this.OBdrapeaux[i].OBdroite.Position.X = fCentrePaire+fEcartPaire/2;
 				this.OBdrapeaux[i].OBdroite.Position.Y = 1-this.GetPosY(this.OBdrapeaux[i].OBdroite.Position.X, this.OBdrapeaux[i].OBdroite.Position.Z);
 
 				// GetRotX takes the distance down the slope as the skier's Z, which is negative.
@@ -970,20 +970,20 @@ namespace BioRescue.Jeux
 				// Each frame first undoes the previous frame's animation offset by advancing 10 -
 				// fSaveAnimTmp, then applies the new one. The pose therefore depends only on the
 				// current lean. The offset stays within 5 ± 4.9, so it never reaches 0 or 10.
-				this.fSaveAnimTmp = 5 + (float)Math.Min(4.9f*xySkieurLib.Y/fMaxSud,4.9f);
+				this.fSaveAnimTmp = 5 + Math.Min(4.9f*xySkieurLib.Y/fMaxSud,4.9f);
 				this.OBPoursuivi.AvancerAnimation(this.fSaveAnimTmp);
 				// Leaning back (Y > 0) slows the skier in proportion to the lean fraction and the
 				// elapsed seconds, never below fVitesseMin. Example: accel 5, half of fMaxSud, 20
 				// ms gives a drop of 5 × 0.5 × 0.02 = 0.05 m/s.
-				this.fVitesse = (float)Math.Max(this.fVitesse - this.fVitesseAccel*xySkieurLib.Y/fMaxSud*ideltaT/1000,fVitesseMin);
+				this.fVitesse = Math.Max(this.fVitesse - this.fVitesseAccel*xySkieurLib.Y/fMaxSud*ideltaT/1000,fVitesseMin);
 			}
 			else
 			{
 				this.OBPoursuivi.AvancerAnimation(10-this.fSaveAnimTmp);
-				this.fSaveAnimTmp = 5 - (float)Math.Min(4.9f*-xySkieurLib.Y/fMaxNord,4.9f);
+				this.fSaveAnimTmp = 5 - Math.Min(4.9f*-xySkieurLib.Y/fMaxNord,4.9f);
 				this.OBPoursuivi.AvancerAnimation(this.fSaveAnimTmp);
 				// Leaning forward speeds the skier up by the same rule, capped at fVitesseMax.
-				this.fVitesse = (float)Math.Min(this.fVitesse + this.fVitesseAccel*-xySkieurLib.Y/fMaxNord*ideltaT/1000,fVitesseMax);
+				this.fVitesse = Math.Min(this.fVitesse + this.fVitesseAccel*-xySkieurLib.Y/fMaxNord*ideltaT/1000,fVitesseMax);
 			}
 
 			float fAngle;
@@ -1064,7 +1064,7 @@ namespace BioRescue.Jeux
 			fCompuY = this.GetPosY((float)Math.Min(Math.Max(this.OBPoursuivi.Position.X+(float)Math.Sin(this.OBPoursuivi.Rotation.Y),-24.99),24.99), (float)Math.Max(this.OBpiste2.Position.Z-(float)Math.Cos(this.OBPoursuivi.Rotation.Y),-599.999));
 			fCompuY2 = this.GetPosY(this.OBPoursuivi.Position.X, this.OBpiste2.Position.Z);
 			fCompuY3 = this.GetPosY((float)Math.Min(Math.Max(this.OBPoursuivi.Position.X-(float)Math.Sin(this.OBPoursuivi.Rotation.Y),-24.99),24.99), (float)Math.Min(this.OBpiste2.Position.Z+(float)Math.Cos(this.OBPoursuivi.Rotation.Y),-0.999));
-			this.OBpiste2.Position.Y = (float)Math.Min(Math.Min(fCompuY,fCompuY2),fCompuY3);
+			this.OBpiste2.Position.Y = Math.Min(Math.Min(fCompuY,fCompuY2),fCompuY3);
 			
 			this.OBPoursuivi.Rotation.X = GetRotX(this.OBPoursuivi.Position.X, this.OBpiste2.Position.Z, this.OBPoursuivi.Rotation.Y);
 
@@ -1135,10 +1135,10 @@ namespace BioRescue.Jeux
 		private void BougeDecor()
 		{
 			Scene.Camera.Position.Z = OBPoursuivi.Position.Z-(float)Math.Cos(OBPoursuivi.Rotation.Y)*2.25f;
-			Scene.Camera.Position.X = (float)Math.Min(Math.Max(OBPoursuivi.Position.X,-23),23);
+			Scene.Camera.Position.X = Math.Min(Math.Max(OBPoursuivi.Position.X,-23),23);
 			// The camera height follows the rise between the skier and a point 2.25 units behind,
 			// and never drops below 2.5.
-			Scene.Camera.Position.Y = (float)Math.Max(this.GetPosY(OBPoursuivi.Position.X,OBpiste2.Position.Z) - this.GetPosY((float)Math.Min(Math.Max(OBPoursuivi.Position.X-2.25*Math.Sin(OBPoursuivi.Rotation.Y),-24.99),24.99), (float)Math.Min(OBpiste2.Position.Z+2.25*Math.Cos(OBPoursuivi.Rotation.Y),-0.999))+2.5f,2.5f) ;
+			Scene.Camera.Position.Y = Math.Max(this.GetPosY(OBPoursuivi.Position.X,OBpiste2.Position.Z) - this.GetPosY((float)Math.Min(Math.Max(OBPoursuivi.Position.X-2.25*Math.Sin(OBPoursuivi.Rotation.Y),-24.99),24.99), (float)Math.Min(OBpiste2.Position.Z+2.25*Math.Cos(OBPoursuivi.Rotation.Y),-0.999))+2.5f,2.5f) ;
 			Scene.Camera.UseTarget = true;
 			Scene.Camera.LocalTarget = new Vector3(OBPoursuivi.Position.X, OBPoursuivi.Position.Y+1, OBPoursuivi.Position.Z+(float)Math.Cos(OBPoursuivi.Rotation.Y));
 
@@ -1341,8 +1341,6 @@ namespace BioRescue.Jeux
 
 		private float GetPosY(float fPosX, float fPosZ)
 		{
-			float fPenY;
-
 			// The terrain is a grid of 10-unit cells. A coordinate lying exactly on a grid line
 			// would give the same index from Floor and Ceiling, so two corners of the triangle
 			// would coincide and Plane.FromPoints would get a degenerate plane. Nudging it by 1
@@ -1398,8 +1396,7 @@ namespace BioRescue.Jeux
 
 			// This solves the plane equation A·x + B·y + C·z + D = 0 for y at the point's grid
 			// coordinates. B is the plane's y component, which is nonzero for a slope triangle.
-			fPenY = -((-(planTriangle.A*Math.Abs(fPosX+25))-planTriangle.C*Math.Abs(fPosZ)-planTriangle.D)/planTriangle.B);
-			return fPenY;
+			return -((-(planTriangle.A*Math.Abs(fPosX+25))-planTriangle.C*Math.Abs(fPosZ)-planTriangle.D)/planTriangle.B);
 		}
 
 		/// <summary>
@@ -1419,7 +1416,7 @@ namespace BioRescue.Jeux
 				fPosX += 1;
 			}
 
-			float fCompRot=0, fCompRot1=0, fCompRot2=0, fCompRot3=0, fTmp;
+			float fCompRot=0, fCompRot1=0, fCompRot2=0, fMin;
 
 			// Clamping keeps both sample points inside the tfPiste grid, with the same limits
 			// GetPosY relies on.
@@ -1427,22 +1424,20 @@ namespace BioRescue.Jeux
 			fCompRot1 = GetPosY(fPosX, fPosZ);
 			fCompRot2 = GetPosY((float)Math.Min(Math.Max(fPosX-(float)Math.Sin(fRotY),-24.99),24.99), (float)Math.Min(fPosZ+(float)Math.Cos(fRotY),-0.999));
 
-			fTmp =  (float)Math.Min(Math.Min(fCompRot,fCompRot1),fCompRot2);
+			fMin =  Math.Min(Math.Min(fCompRot,fCompRot1),fCompRot2);
 
 			// The heights are compared with == against the minimum they were picked from, so the
 			// branch matches exactly. Because the run is 1 unit, the atan of the height difference
 			// is the angle.
-			if (fTmp == fCompRot)
+			if (fMin == fCompRot)
 			{
-				fCompRot3 = (float)Math.Atan((fCompRot-fCompRot1)/1);
-				return fCompRot3;
+				return (float)Math.Atan((fCompRot-fCompRot1)/1);
 			}
 			else
 			{
-				if (fTmp == fCompRot2)
+				if (fMin == fCompRot2)
 				{
-					fCompRot3 = (float)Math.Atan((fCompRot1-fCompRot2)/1);
-					return fCompRot3;
+					return (float)Math.Atan((fCompRot1-fCompRot2)/1);
 				}
 				else
 				{
