@@ -1909,7 +1909,7 @@ namespace Gplaque
         /// <returns>Moyenne de la pression</returns>
         public double PressionMoyenneDirect(int _iDureeMMS, out float _fMin, out float _fMax)
         {
-            double iRes;
+            double dSomme;
             int chrono = 0, iDepart, iNbMesure;
             double dMin, dMax;
             if (plActive == null)
@@ -1918,7 +1918,7 @@ namespace Gplaque
                 _fMax = -1;
                 return -1;
             }
-            iRes = 0;
+            dSomme = 0;
             chrono = 0;
             iDepart = System.Environment.TickCount;
             iNbMesure = 0;
@@ -1935,7 +1935,7 @@ namespace Gplaque
                 if (chrono < _iDureeMMS)
                     f.pgbCG.Value = chrono;
                 plActive.EmpreinteAcquerir();
-                iRes += plActive.Pression;
+                dSomme += plActive.Pression;
                 iNbMesure++;
                 dMin = Math.Min(dMin, plActive.Pression);
                 dMax = Math.Max(dMax, plActive.Pression);
@@ -1945,7 +1945,7 @@ namespace Gplaque
             _fMin = (float)dMin;
             _fMax = (float)dMax;
             if (iNbMesure != 0)
-                return iRes / iNbMesure;
+                return dSomme / iNbMesure;
             return -1;
         }
 
@@ -3261,7 +3261,7 @@ namespace Gplaque
         public double PeloteDirectionMoyenne(out PointF _ptMoyen)
         {
             int i;
-            double x, y, iAngle;
+            double x, y, dAngle;
 
             if (plActive == null)
             {
@@ -3294,13 +3294,13 @@ namespace Gplaque
 
 
             }
-            iAngle = RMMath.AngleVecteur2D(new PointF(_ptMoyen.X, 0), _ptMoyen, _ptMoyen, new PointF((float)x, (float)y));
+            dAngle = RMMath.AngleVecteur2D(new PointF(_ptMoyen.X, 0), _ptMoyen, _ptMoyen, new PointF((float)x, (float)y));
 
-            if ((-90 > iAngle) && (iAngle > -180))
-                iAngle += 180;
-            if ((90 < iAngle) && (iAngle < 180))
-                iAngle -= 180;
-            return iAngle;
+            if ((-90 > dAngle) && (dAngle > -180))
+                dAngle += 180;
+            if ((90 < dAngle) && (dAngle < 180))
+                dAngle -= 180;
+            return dAngle;
         }
         /// <summary>
         /// Affichage de l'axe du centre de gravité en Y
