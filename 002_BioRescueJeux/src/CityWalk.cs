@@ -537,7 +537,7 @@ namespace BioRescue.Jeux
 
                 // Width of one lane, used below as the width of each character for the collision
                 // test.
-                float objCommun = fCharactPositionX[1] - fCharactPositionX[0];
+                float fLargeurVoie = fCharactPositionX[1] - fCharactPositionX[0];
                 Trame trame = gp.TrameAcquerir();
                 float fChangeStatus;
                 float fSpeed;
@@ -636,7 +636,7 @@ namespace BioRescue.Jeux
                             // A hit means the camera X lies within the character's lane, from its
                             // X to X plus one lane width.
                             if ((scene.Camera.Position.X >= rmObjChars[i, j].rmObjChar.Position.X) &&
-                                (scene.Camera.Position.X <= rmObjChars[i, j].rmObjChar.Position.X + objCommun))
+                                (scene.Camera.Position.X <= rmObjChars[i, j].rmObjChar.Position.X + fLargeurVoie))
                             {
                                 bColide = true;
 

@@ -518,12 +518,12 @@ namespace BioRescue.Jeux
 
                 StreamReader lsr = File.OpenText(Path.Combine(sD3Ddirectory, "Lettres\\brdico.txt"));
 
-                string TestDico = lsr.ReadToEnd();
+                string sDictionnaire = lsr.ReadToEnd();
                 lsr.Close();
                 // Every CRLF becomes a separator, so Mots gets one entry per line of the
                 // dictionary file.
-                TestDico = TestDico.Replace("\r\n", "þ");
-                this.Mots = TestDico.Split('þ');
+                sDictionnaire = sDictionnaire.Replace("\r\n", "þ");
+                this.Mots = sDictionnaire.Split('þ');
             }
         }
 
