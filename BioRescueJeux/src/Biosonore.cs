@@ -717,7 +717,7 @@ namespace BioRescue.Jeux
 			}
 			if (fpsi==50)
 			{
-				fps=(float)Math.Floor((fps/50));
+				fps=(float)Math.Floor(fps/50);
 				FpsAffiche(fps.ToString()+"Fps");
 				fpsi=0;
 				fps=0;

@@ -671,13 +671,13 @@ namespace BioRescue.Jeux
             O3 = new PointF(PFPoisson.X, PFPoisson.Y + 0.325f);
             O4 = new PointF(PFPoisson.X, PFPoisson.Y - 0.325f);
             float dx = O1.X - PFBulle.X, dy = O1.Y - PFBulle.Y;
-            float d = (float)Math.Sqrt((dx * dx + dy * dy));
+            float d = (float)Math.Sqrt(dx * dx + dy * dy);
             dx = O2.X - PFBulle.X; dy = O2.Y - PFBulle.Y;
-            float d2 = (float)Math.Sqrt((dx * dx + dy * dy));
+            float d2 = (float)Math.Sqrt(dx * dx + dy * dy);
             dx = O3.X - PFBulle.X; dy = O3.Y - PFBulle.Y;
-            float d3 = (float)Math.Sqrt((dx * dx + dy * dy));
+            float d3 = (float)Math.Sqrt(dx * dx + dy * dy);
             dx = O4.X - PFBulle.X; dy = O4.Y - PFBulle.Y;
-            float d4 = (float)Math.Sqrt((dx * dx + dy * dy));
+            float d4 = (float)Math.Sqrt(dx * dx + dy * dy);
             if ((d <= fRayonBulle) && (d2 <= fRayonBulle) && (d3 <= fRayonBulle) && (d4 <= fRayonBulle))
             {
                 // The small bubbles are shown at Z 0 while the fish is inside, and hidden at Z

@@ -655,8 +655,8 @@ namespace BioRescue.Jeux
 
             // Target cell of the proposed position: X 12.3 gives cell 2, and any negative
             // coordinate gives -1. These indices are clamped below before the grid is read.
-            int iX = (int)System.Math.Floor((v3Mouvement.X / 5));
-            int iY = (int)System.Math.Floor((v3Mouvement.Z / 5));
+            int iX = (int)System.Math.Floor(v3Mouvement.X / 5);
+            int iY = (int)System.Math.Floor(v3Mouvement.Z / 5);
             // A move of more than one cell stops in the middle of the next cell, so that each wall
             // on the way is checked; the rest of the move is left to the following frames.
             if (System.Math.Abs(iX - celEnCours.X) > 1)
@@ -679,13 +679,13 @@ namespace BioRescue.Jeux
                     // The current cell comes from the position drawn last frame, before this
                     // frame's move, so an exit only counts when the avatar was already in the
                     // border cell next to it.
-                    iXcelEnCours = (int)System.Math.Floor((Scene.Camera.Position.X / 5));
-                    iYcelEnCours = (int)System.Math.Floor((Scene.Camera.Position.Z / 5));
+                    iXcelEnCours = (int)System.Math.Floor(Scene.Camera.Position.X / 5);
+                    iYcelEnCours = (int)System.Math.Floor(Scene.Camera.Position.Z / 5);
                     break;
                 case 1:
                 case 2:
-                    iXcelEnCours = (int)System.Math.Floor((Scene.GetObject("Cible").Position.X / 5));
-                    iYcelEnCours = (int)System.Math.Floor((Scene.GetObject("Cible").Position.Z / 5));
+                    iXcelEnCours = (int)System.Math.Floor(Scene.GetObject("Cible").Position.X / 5);
+                    iYcelEnCours = (int)System.Math.Floor(Scene.GetObject("Cible").Position.Z / 5);
                     break;
 
 
@@ -711,7 +711,7 @@ namespace BioRescue.Jeux
                 else
                 {
                     v3Mouvement.X = 0.75f;
-                    iX = (int)System.Math.Floor((v3Mouvement.X / 5));
+                    iX = (int)System.Math.Floor(v3Mouvement.X / 5);
                 }
             }
 
@@ -731,7 +731,7 @@ namespace BioRescue.Jeux
                 else
                 {
                     v3Mouvement.Z = 0.75f;
-                    iY = (int)System.Math.Floor((v3Mouvement.Z / 5));
+                    iY = (int)System.Math.Floor(v3Mouvement.Z / 5);
                 }
             }
 
@@ -1136,7 +1136,7 @@ namespace BioRescue.Jeux
             // which sums to 2500 and shows 50 Fps.
             if (fpsi == 50)
             {
-                fps = (float)System.Math.Floor((fps / 50));
+                fps = (float)System.Math.Floor(fps / 50);
                 this.FpsAffiche(fps.ToString() + "Fps");
                 fpsi = 0;
                 fps = 0;
